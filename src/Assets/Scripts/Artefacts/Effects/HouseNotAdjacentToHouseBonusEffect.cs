@@ -1,0 +1,7 @@
+public class HouseNotAdjacentToHouseBonusEffect : IArtifactEffect
+{
+    public void Apply(ArtifactData data, ArtifactContext ctx)
+    {
+        ctx.houseNotAdjacentToHouseBonusMultiplier *= data.value;
+    }
+}

@@ -1,0 +1,8 @@
+public class TaxReductionByDiscardEffect : IArtifactEffect
+{
+    public void Apply(ArtifactData data, ArtifactContext ctx)
+    {
+        ctx.taxReductionPerDiscardPerCard = data.value;
+        ctx.taxReductionPerDiscardMax = data.maxValue;
+    }
+}

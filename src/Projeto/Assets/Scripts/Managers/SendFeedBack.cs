@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SendFeedBack : MonoBehaviour
+{
+    public void OpenMyURL()
+    {
+        Application.OpenURL("https://feedback.example/forms/game-feedback");
+        
+    }
+}
