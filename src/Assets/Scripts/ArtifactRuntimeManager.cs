@@ -341,7 +341,7 @@ public class ArtifactRuntimeManager : MonoBehaviour
             GameManager.Instance.ChangeState(GameState.DialogBox);
             yield return DialogBox.Instance.ShowAndWait(
                 title: "Artifact Triggered!",
-                message: $"Bonus unlocked!\nYou gained a House after exploring {target} tiles."
+                body: $"Bonus unlocked!\nYou gained a House after exploring {target} tiles."
             );
 
             GameManager.Instance.ChangeState(GameState.Idle);

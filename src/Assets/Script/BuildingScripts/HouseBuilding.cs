@@ -403,7 +403,7 @@ public class HouseBuilding : BuildingBase
             HouseGainGold hg = go.GetComponent<HouseGainGold>();
             if (hg != null)
             {
-                hg.ShowText(gain);
+                hg.ShowText(gain, null, 2.5f);
                 houseInstances.Add(hg);
                 Debug.Log("[House] Spawned HouseGainGold popup");
             }

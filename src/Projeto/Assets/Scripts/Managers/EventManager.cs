@@ -76,9 +76,9 @@ public class EventManager : MonoBehaviour
                     var am = ActionManager.Instance;
                         if (am == null) return;
                     am.BlockRandomAction(
-                        turnsBlocked: 2,
-                        require: null,
-                        turnScope: true
+                        turns: 2,
+                        except: null,
+                        avoidAlreadyBlocked: true
                     );
                 }
             )

@@ -119,9 +119,9 @@ public class EmpowerTileWithCurse : EmpowerCommandBase
     {
         Vector3Int cursedCell =
             MapManager.Instance.GetRandomTilePosition(selectedCell,
-                                                      exploredOnly: true,
-                                                      includeCenter: true,
-                                                      includeAnchor: true);
+                                                      excludeHouses: false,
+                                                      excludeEmpowered: false,
+                                                      excludeCursed: true);
         if (cursedCell == Vector3Int.zero)
         {
             Debug.LogWarning("[EmpowerTileWithCurse] No valid tile to curse.");

@@ -1,0 +1,4 @@
+public interface IArtifactEffect
+{
+    void Apply(ArtifactData data, ArtifactContext ctx);
+}

@@ -1,0 +1,4 @@
+public interface ILocalizedUI
+{
+    void RefreshLocalizedTexts();
+}

@@ -1,0 +1,5 @@
+public enum ArtifactTrigger
+{
+    None,
+    OnExploration
+}

@@ -1,0 +1,8 @@
+public enum TurnType
+{
+    ResourceBuilding,
+    HouseBuilding,
+    Action,
+    Reward,
+    Taxes
+}

@@ -1,0 +1,6 @@
+public enum TileState
+{
+    Idle,
+    Empowered,
+    Cursed
+}

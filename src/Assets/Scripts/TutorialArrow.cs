@@ -1,0 +1,8 @@
+public enum TutorialArrow
+{
+    None,
+    Top,
+    Left,
+    Right,
+    Down
+}

@@ -1,0 +1,7 @@
+public enum CardOfferTier
+{
+    Safe,
+    Good,
+    Playable,
+    Rng
+}

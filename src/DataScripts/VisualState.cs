@@ -1,0 +1,6 @@
+public enum VisualState
+{
+    FaceDown,
+    FaceDownSelectable,
+    FaceUp
+}

@@ -1,0 +1,8 @@
+public enum ActionId
+{
+    RedrawCarousel,
+    MoveTile,
+    RerollTile,
+    EmpowerTileOnly,
+    EmpowerTileWithCurse
+}

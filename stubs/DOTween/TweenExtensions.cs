@@ -1,0 +1,140 @@
+// Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions and TweenExtensions (DOTween plugin, not
+// rebuilt): the chained settings (SetEase, SetLoops, OnComplete...), Sequence building and tween control.
+using System;
+using DG.Tweening.Core;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            if (t == null || !t.active) return t;
+            t.ease = ease;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone || t.isSequenced) return t;
+            t.delay = Math.Max(0f, delay);
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            if (loops < -1) loops = -1;
+            else if (loops == 0) loops = 1;
+            t.loops = loops;
+            return t;
+        }
+
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            if (t == null || !t.active || t.startupDone) return t;
+            t.SetLoops(loops);
+            t.loopType = loopType;
+            return t;
+        }
+
+        /// <summary>true: plays in unscaled time (independent of Time.timeScale).</summary>
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            if (t == null || !t.active) return t;
+            t.ignoreTimeScale = isIndependentUpdate;
+            return t;
+        }
+
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t == null || !t.active) return t;
+            t.onStart = action;
+            return t;
+        }
+
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t == null || !t.active) return t;
+            t.onUpdate = action;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t == null || !t.active) return t;
+            t.onComplete = action;
+            return t;
+        }
+
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
+        {
+            if (t == null || !t.active) return t;
+            t.onKill = action;
+            return t;
+        }
+
+        /// <summary>Adds a tween at the end of the Sequence.</summary>
+        public static Sequence Append(this Sequence s, Tween t)
+        {
+            if (s == null || !s.active || s.startupDone) return s;
+            s.DoInsert(s.duration, t);
+            return s;
+        }
+
+        /// <summary>Adds a tween at the same time as the last one appended or inserted.</summary>
+        public static Sequence Join(this Sequence s, Tween t)
+        {
+            if (s == null || !s.active || s.startupDone) return s;
+            s.DoInsert(s.lastTweenInsertTime, t);
+            return s;
+        }
+
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
+        {
+            if (s == null || !s.active || s.startupDone) return s;
+            s.DoInsert(Math.Max(0f, atPosition), t);
+            return s;
+        }
+
+        public static Sequence AppendInterval(this Sequence s, float interval)
+        {
+            if (s == null || !s.active || s.startupDone) return s;
+            s.DoAppendInterval(interval);
+            return s;
+        }
+
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
+        {
+            if (s == null || !s.active || s.startupDone || callback == null) return s;
+            s.DoInsertCallback(s.duration, callback);
+            return s;
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Kills the tween; complete: first jumps to its end values and fires OnComplete.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t == null || !t.active) return;
+            if (t.isSequenced) return; // DOTween refuses to kill a tween nested in a Sequence
+            TweenManager.Kill(t, complete);
+        }
+
+        /// <summary>Jumps to the end values and fires OnComplete (no effect on infinite loops).</summary>
+        public static void Complete(this Tween t)
+        {
+            if (t == null || !t.active || t.isSequenced) return;
+            t.CompleteNow();
+        }
+
+        public static bool IsActive(this Tween t) => t != null && t.active;
+
+        public static bool IsPlaying(this Tween t) => t != null && t.active && t.playing && !t.isComplete;
+
+        /// <summary>For a coroutine: yield return tween.WaitForCompletion() waits until it completes or is killed.</summary>
+        public static YieldInstruction WaitForCompletion(this Tween t) => new TweenCompletionWait(t);
+    }
+}

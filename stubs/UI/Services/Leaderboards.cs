@@ -1,0 +1,184 @@
+// Stand-in for Unity.Services.Leaderboards and its Models (Unity Gaming Services, not rebuilt): leaderboards kept
+// in memory, each player's best score (the "keep best" update), answered highest first with 0-based ranks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Unity.Services.Authentication;
+using Unity.Services.Leaderboards.Models;
+
+namespace Unity.Services.Leaderboards
+{
+    public class AddPlayerScoreOptions
+    {
+        public object Metadata { get; set; }
+    }
+
+    public class GetScoresOptions
+    {
+        public int? Offset { get; set; }
+
+        public int? Limit { get; set; }
+
+        public bool IncludeMetadata { get; set; }
+    }
+
+    public interface ILeaderboardsService
+    {
+        Task<LeaderboardEntry> AddPlayerScoreAsync(string leaderboardId, double score, AddPlayerScoreOptions options = null);
+
+        Task<LeaderboardScoresPage> GetScoresAsync(string leaderboardId, GetScoresOptions options = null);
+    }
+
+    public static class LeaderboardsService
+    {
+        private static readonly LocalLeaderboardsService s_Instance = new LocalLeaderboardsService();
+
+        public static ILeaderboardsService Instance
+        {
+            get { return s_Instance; }
+        }
+
+        internal static LocalLeaderboardsService Local
+        {
+            get { return s_Instance; }
+        }
+    }
+
+    internal sealed class LocalLeaderboardsService : ILeaderboardsService
+    {
+        private sealed class Best
+        {
+            public string playerId;
+            public string playerName;
+            public double score;
+            public long order;
+            public DateTime updated;
+        }
+
+        private readonly Dictionary<string, Dictionary<string, Best>> m_Boards = new Dictionary<string, Dictionary<string, Best>>();
+
+        private long m_Order;
+
+        /// <summary>Keeps the player's best score; answers the player's entry with its rank.</summary>
+        public Task<LeaderboardEntry> AddPlayerScoreAsync(string leaderboardId, double score, AddPlayerScoreOptions options = null)
+        {
+            var auth = AuthenticationService.Instance;
+            if (!auth.IsSignedIn)
+            {
+                return Task.FromException<LeaderboardEntry>(new InvalidOperationException("Leaderboards: the player is not signed in."));
+            }
+            Submit(leaderboardId, auth.PlayerId, auth.PlayerName, score);
+            var ranked = Ranked(leaderboardId);
+            return Task.FromResult(ranked.First(e => e.PlayerId == auth.PlayerId));
+        }
+
+        /// <summary>The top scores, highest first (ties: the earlier score first); Offset 0 and Limit 10 by default.</summary>
+        public Task<LeaderboardScoresPage> GetScoresAsync(string leaderboardId, GetScoresOptions options = null)
+        {
+            if (!AuthenticationService.Instance.IsSignedIn)
+            {
+                return Task.FromException<LeaderboardScoresPage>(new InvalidOperationException("Leaderboards: the player is not signed in."));
+            }
+            int offset = Math.Max(0, options?.Offset ?? 0);
+            int limit = Math.Max(1, Math.Min(1000, options?.Limit ?? 10));
+            var ranked = Ranked(leaderboardId);
+            var results = ranked.Skip(offset).Take(limit).ToList();
+            return Task.FromResult(new LeaderboardScoresPage(offset, limit, ranked.Count, results));
+        }
+
+        internal void Submit(string leaderboardId, string playerId, string playerName, double score)
+        {
+            if (!m_Boards.TryGetValue(leaderboardId, out var board))
+            {
+                board = new Dictionary<string, Best>();
+                m_Boards[leaderboardId] = board;
+            }
+            if (board.TryGetValue(playerId, out var best))
+            {
+                best.playerName = playerName;
+                if (score <= best.score)
+                {
+                    return;
+                }
+            }
+            else
+            {
+                best = new Best { playerId = playerId, playerName = playerName };
+                board[playerId] = best;
+            }
+            best.score = score;
+            best.order = m_Order++;
+            best.updated = DateTime.UtcNow;
+        }
+
+        internal void Clear()
+        {
+            m_Boards.Clear();
+        }
+
+        private List<LeaderboardEntry> Ranked(string leaderboardId)
+        {
+            if (!m_Boards.TryGetValue(leaderboardId, out var board))
+            {
+                return new List<LeaderboardEntry>();
+            }
+            return board.Values
+                .OrderByDescending(b => b.score)
+                .ThenBy(b => b.order)
+                .Select((b, rank) => new LeaderboardEntry(b.playerId, b.playerName, rank, b.score, null, b.updated))
+                .ToList();
+        }
+    }
+}
+
+namespace Unity.Services.Leaderboards.Models
+{
+    public class LeaderboardEntry
+    {
+        public LeaderboardEntry(string playerId, string playerName, int rank, double score, string tier = null, DateTime updatedTime = default, string metadata = null)
+        {
+            PlayerId = playerId;
+            PlayerName = playerName;
+            Rank = rank;
+            Score = score;
+            Tier = tier;
+            UpdatedTime = updatedTime;
+            Metadata = metadata;
+        }
+
+        public string PlayerId { get; }
+
+        public string PlayerName { get; }
+
+        /// <summary>0-based: the best score has rank 0.</summary>
+        public int Rank { get; }
+
+        public double Score { get; }
+
+        public string Tier { get; }
+
+        public DateTime UpdatedTime { get; }
+
+        public string Metadata { get; }
+    }
+
+    public class LeaderboardScoresPage
+    {
+        public LeaderboardScoresPage(int offset = 0, int limit = 0, int total = 0, List<LeaderboardEntry> results = null)
+        {
+            Offset = offset;
+            Limit = limit;
+            Total = total;
+            Results = results ?? new List<LeaderboardEntry>();
+        }
+
+        public int Offset { get; }
+
+        public int Limit { get; }
+
+        public int Total { get; }
+
+        public List<LeaderboardEntry> Results { get; }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.UI.Button (Unity engine, not rebuilt).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        /// <summary>A left click on an active, interactable button invokes onClick.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            m_OnClick.Invoke();
+        }
+    }
+}

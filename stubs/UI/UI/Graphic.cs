@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity engine, not rebuilt). Nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        private Color m_Color = Color.white;
+
+        private bool m_RaycastTarget = true;
+
+        public virtual Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+
+        public virtual bool raycastTarget
+        {
+            get { return m_RaycastTarget; }
+            set { m_RaycastTarget = value; }
+        }
+
+        public RectTransform rectTransform
+        {
+            get { return transform as RectTransform; }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        private bool m_Maskable = true;
+
+        public bool maskable
+        {
+            get { return m_Maskable; }
+            set { m_Maskable = value; }
+        }
+    }
+}

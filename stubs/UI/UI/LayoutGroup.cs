@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.UI layout groups and LayoutRebuilder (Unity engine, not rebuilt).
+// The stand-in does not lay children out: the groups only keep their settings.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        private RectOffset m_Padding = new RectOffset();
+
+        public RectOffset padding
+        {
+            get { return m_Padding; }
+            set { m_Padding = value; }
+        }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        private float m_Spacing;
+
+        public float spacing
+        {
+            get { return m_Spacing; }
+            set { m_Spacing = value; }
+        }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+    }
+
+    public class LayoutRebuilder
+    {
+        private LayoutRebuilder()
+        {
+        }
+
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine.UI.Shadow and Outline, the mesh effects (Unity engine, not rebuilt). Nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Shadow : UIBehaviour
+    {
+        private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
+
+        private Vector2 m_EffectDistance = new Vector2(1f, -1f);
+
+        private bool m_UseGraphicAlpha = true;
+
+        public Color effectColor
+        {
+            get { return m_EffectColor; }
+            set { m_EffectColor = value; }
+        }
+
+        public Vector2 effectDistance
+        {
+            get { return m_EffectDistance; }
+            set { m_EffectDistance = value; }
+        }
+
+        public bool useGraphicAlpha
+        {
+            get { return m_UseGraphicAlpha; }
+            set { m_UseGraphicAlpha = value; }
+        }
+    }
+
+    public class Outline : Shadow
+    {
+    }
+}

@@ -1,0 +1,150 @@
+// Stand-in for UnityEngine.Application, Screen, Resolution and FullScreenMode (Unity engine, not rebuilt).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        /// <summary>The UNITY_PERSISTENT_DATA_PATH environment variable, else a folder under local application data; created.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    string local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+                    if (string.IsNullOrEmpty(local)) local = Path.GetTempPath();
+                    path = Path.Combine(local, "HexCityStandIn");
+                }
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static string version { get; internal set; } = "1.0.0";
+
+        public static string productName { get; internal set; } = "HexCity";
+
+        public static bool isPlaying => true;
+
+        public static bool isEditor => false;
+
+        public static bool isFocused => true;
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>True once Quit was called; the host watches it (or QuitCalled) to stop.</summary>
+        internal static bool QuitRequested { get; private set; }
+
+        /// <summary>Raised when a script calls Application.Quit.</summary>
+        internal static event Action QuitCalled;
+
+        /// <summary>Raised with each address given to OpenURL.</summary>
+        internal static event Action<string> UrlOpened;
+
+        public static event Action quitting;
+
+        public static void OpenURL(string url)
+        {
+            Console.Out.WriteLine("OpenURL: " + url);
+            UrlOpened?.Invoke(url);
+        }
+
+        public static void Quit() => Quit(0);
+
+        public static void Quit(int exitCode)
+        {
+            QuitRequested = true;
+            QuitCalled?.Invoke();
+            quitting?.Invoke();
+        }
+
+        /// <summary>Forgets an earlier Quit (for a new run in the same process).</summary>
+        internal static void ResetQuit() => QuitRequested = false;
+    }
+
+    public enum FullScreenMode
+    {
+        ExclusiveFullScreen = 0,
+        FullScreenWindow = 1,
+        MaximizedWindow = 2,
+        Windowed = 3
+    }
+
+    public struct Resolution
+    {
+        private int m_Width;
+        private int m_Height;
+        private int m_RefreshRate;
+
+        public int width
+        {
+            get => m_Width;
+            set => m_Width = value;
+        }
+
+        public int height
+        {
+            get => m_Height;
+            set => m_Height = value;
+        }
+
+        public int refreshRate
+        {
+            get => m_RefreshRate;
+            set => m_RefreshRate = value;
+        }
+
+        public override string ToString() => $"{m_Width} x {m_Height} @ {m_RefreshRate}Hz";
+    }
+
+    /// <summary>A 1920x1080 screen, origin bottom left; SetResolution changes it.</summary>
+    public static class Screen
+    {
+        private static FullScreenMode mode = FullScreenMode.FullScreenWindow;
+
+        public static int width { get; internal set; } = 1920;
+
+        public static int height { get; internal set; } = 1080;
+
+        public static float dpi => 96f;
+
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+
+        public static Resolution[] resolutions => new[]
+        {
+            new Resolution { width = 1280, height = 720, refreshRate = 60 },
+            new Resolution { width = 1366, height = 768, refreshRate = 60 },
+            new Resolution { width = 1600, height = 900, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+            new Resolution { width = 2560, height = 1440, refreshRate = 60 }
+        };
+
+        public static FullScreenMode fullScreenMode
+        {
+            get => mode;
+            set => mode = value;
+        }
+
+        public static bool fullScreen
+        {
+            get => mode != FullScreenMode.Windowed;
+            set => mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
+        }
+
+        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            mode = fullscreenMode;
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+            => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
+
+        /// <summary>Back to 1920x1080 full screen window (for a new run in the same process).</summary>
+        internal static void Reset() => SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
+    }
+}
