@@ -1,7 +1,6 @@
 public enum GameState
 {
     Idle,
-    Play,
     DrawCardFromDeck,
     AddACardToDeck,
     DiscardCardFromHands,

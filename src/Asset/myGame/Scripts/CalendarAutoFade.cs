@@ -105,7 +105,7 @@ public class CalendarAutoFade : MonoBehaviour,
         if (GameManager.Instance == null)
             return false;
 
-        if (GameManager.Instance.gameState != GameState.Play)
+        if (GameManager.Instance.gameState != GameState.Idle)
             return false;
 
         if (ActionManager.Instance != null &&

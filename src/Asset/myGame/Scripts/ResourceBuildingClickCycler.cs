@@ -13,7 +13,7 @@ public class ResourceBuildingClickCycler : MonoBehaviour
     private void OnMouseUpAsButton()
     {
          Debug.Log("OnMouseUpAsButton ResourceBuildingClickCycler");
-        if (rb != null && GameManager.Instance.gameState == GameState.Play)
+        if (rb != null && GameManager.Instance.gameState == GameState.Idle)
         {
             Debug.Log("CycleBoundConsumer");
             rb.CycleBoundConsumer();

@@ -41,6 +41,7 @@ public static class ArtifactEffectFactory
         { ArtifactId.TaxDelay, new TaxDelayEffect() },
         { ArtifactId.ExplorationDoubleRevealButCursed, new ExplorationDoubleRevealButCursedEffect() },
      { ArtifactId.IgnorePlacementRules, new IgnorePlacementRulesEffect() },
+        { ArtifactId.YearlyRandomFreeActionWithRandomBlockedAction, new YearlyRandomFreeActionWithRandomBlockedActionEffect() },
     };
 
     public static IArtifactEffect Get(ArtifactId id)

@@ -142,6 +142,7 @@ public class TurnManager : MonoBehaviour
         {
             ApplyTaxesForCurrentYear();
             NotifyTaxesChanged();
+            DisplayYearText();
 
             if (GameManager.Instance.BUILD_isTutorial)
                 TutorialFlowManager.Instance.StartTutorial();
@@ -180,6 +181,7 @@ public class TurnManager : MonoBehaviour
         BuildingConstructedThisTurn = false;
         CardDetails.Instance.Close();
         CalendarUI.Instance.Generate();
+        CalendarUI.Instance.GetComponent<CalendarAutoFade>().ShowAtTurnStart();
         yield return new WaitForSeconds(0.3f);
 
         if (TutorialFlowManager.Instance != null)
