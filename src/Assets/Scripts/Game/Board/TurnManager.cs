@@ -167,7 +167,7 @@ public class TurnManager : MonoBehaviour
         else
         {
             GameManager.Instance.ChangeState(GameState.Idle);
-            yield return StartTurnCoroutine(false);
+            yield return StartTurnCoroutine(true);
         }
     }
 
@@ -617,6 +617,7 @@ public class TurnManager : MonoBehaviour
 
         // Année
         Instance.year = Mathf.Max(1, data.year);
+        ApplyTaxesForCurrentYear();
 
         // Tour courant (null-safe)
         if (Instance.turns != null && Instance.turns.Count > 0)
