@@ -71,7 +71,7 @@ public class ArtifactChoiceManager : MonoBehaviour
     {
         ResetChoiceState();
 
-        if (ArtifactManager.Instance.OwnedArtifacts.Count >= GameManager.Instance.baseArtifactCap)
+        if (ArtifactManager.Instance.OwnedArtifacts.Count >= ArtifactManager.Instance.CurrentArtifactCap)
         {
             needToDestroyArtifact = true;
             GenerateDeleteArtifactList();

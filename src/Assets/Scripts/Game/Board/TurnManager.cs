@@ -233,7 +233,7 @@ public class TurnManager : MonoBehaviour
 
         yield return HouseGoldGainAndAnimation();
         TurnType currentTurnType = turns[currentNumberTurn];
-        if (currentTurnType != TurnType.Taxes && GameManager.Instance.Gold < EffectiveTaxes)
+        if (currentTurnType != TurnType.Taxes && GameManager.Instance.Gold >= EffectiveTaxes)
             yield return CheckMilestone(GameManager.Instance.Gold);
 
         if (currentTurnType != TurnType.Taxes)

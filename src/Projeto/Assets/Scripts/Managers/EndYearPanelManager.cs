@@ -182,7 +182,7 @@ public class EndYearPanelManager : MonoBehaviour
     public void Continue()
     {
         choiceMade = true;
-        if (yearWon)
+        if (yearWon && TurnManager.Instance.year < GameManager.Instance.runDurationYears)
         {
             panel.SetActive(false);
             GameManager.Instance.ChangeState(GameState.Idle);
