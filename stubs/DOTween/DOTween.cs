@@ -112,8 +112,6 @@ namespace DG.Tweening
             return TweenManager.KillWhere(
                 t => ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId)), complete);
         }
-
-        public static int KillAll(bool complete = false) => TweenManager.KillWhere(t => true, complete);
     }
 
     public static class DOVirtual

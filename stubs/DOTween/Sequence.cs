@@ -29,7 +29,6 @@ namespace DG.Tweening
             t.elapsedDelay = 0;
             if (t.loops < 0) t.loops = 1;
             t.isSequenced = true;
-            t.sequenceParent = this;
             t.autoKill = false;
             t.sequencedPosition = atPosition;
             t.sequencedEndPosition = atPosition + t.duration * t.TotalLoops;

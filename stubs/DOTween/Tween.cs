@@ -63,7 +63,6 @@ namespace DG.Tweening
         internal bool startupDone;
         internal bool isComplete;
         internal bool failed;
-        internal Sequence sequenceParent;
 
         internal Tween()
         {

@@ -1,6 +1,5 @@
 // Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions and TweenExtensions (DOTween plugin, not
 // rebuilt): the chained settings (SetEase, SetLoops, OnComplete...), Sequence building and tween control.
-using System;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -12,13 +11,6 @@ namespace DG.Tweening
         {
             if (t == null || !t.active) return t;
             t.ease = ease;
-            return t;
-        }
-
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t == null || !t.active || t.startupDone || t.isSequenced) return t;
-            t.delay = Math.Max(0f, delay);
             return t;
         }
 
@@ -36,21 +28,6 @@ namespace DG.Tweening
             if (t == null || !t.active || t.startupDone) return t;
             t.SetLoops(loops);
             t.loopType = loopType;
-            return t;
-        }
-
-        /// <summary>true: plays in unscaled time (independent of Time.timeScale).</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            if (t == null || !t.active) return t;
-            t.ignoreTimeScale = isIndependentUpdate;
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t == null || !t.active) return t;
-            t.onStart = action;
             return t;
         }
 
@@ -91,13 +68,6 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            if (s == null || !s.active || s.startupDone) return s;
-            s.DoInsert(Math.Max(0f, atPosition), t);
-            return s;
-        }
-
         public static Sequence AppendInterval(this Sequence s, float interval)
         {
             if (s == null || !s.active || s.startupDone) return s;
@@ -123,16 +93,7 @@ namespace DG.Tweening
             TweenManager.Kill(t, complete);
         }
 
-        /// <summary>Jumps to the end values and fires OnComplete (no effect on infinite loops).</summary>
-        public static void Complete(this Tween t)
-        {
-            if (t == null || !t.active || t.isSequenced) return;
-            t.CompleteNow();
-        }
-
         public static bool IsActive(this Tween t) => t != null && t.active;
-
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.playing && !t.isComplete;
 
         /// <summary>For a coroutine: yield return tween.WaitForCompletion() waits until it completes or is killed.</summary>
         public static YieldInstruction WaitForCompletion(this Tween t) => new TweenCompletionWait(t);

@@ -68,8 +68,6 @@ namespace UnityStandIn
             return found;
         }
 
-        internal static bool Has(Object target, string name) => Message(target.GetType(), name) != null;
-
         /// <summary>Calls a message such as Awake or OnMouseUpAsButton on an object, logging what it throws.</summary>
         public static void Send(Object target, string name)
         {

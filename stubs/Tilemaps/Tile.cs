@@ -26,10 +26,10 @@ namespace UnityEngine.Tilemaps
     {
         public Sprite sprite { get; set; }
 
-        public Color color { get; set; } = Color.white;
+        public Color color { get; } = Color.white;
 
         /// <summary>As in Unity, a new Tile locks its colour.</summary>
-        public TileFlags flags { get; set; } = TileFlags.LockColor;
+        public TileFlags flags { get; } = TileFlags.LockColor;
 
         internal override Color CellColor => color;
 

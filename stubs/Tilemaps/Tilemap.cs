@@ -17,8 +17,8 @@ namespace UnityEngine.Tilemaps
 
         private readonly Dictionary<Vector3Int, Cell> cells = new Dictionary<Vector3Int, Cell>();
 
-        /// <summary>The grid's cell size (in Unity it comes from the parent Grid); the host may set it.</summary>
-        public Vector3 cellSize { get; internal set; } = new Vector3(1f, 1f, 0f);
+        /// <summary>The grid's cell size (in Unity it comes from the parent Grid).</summary>
+        public Vector3 cellSize { get; } = new Vector3(1f, 1f, 0f);
 
         /// <summary>The cells that hold tiles (z from 0, size z 1 for a flat map); zero when empty.</summary>
         public BoundsInt cellBounds
@@ -57,8 +57,6 @@ namespace UnityEngine.Tilemaps
             return cells.TryGetValue(position, out var cell) ? cell.tile : null;
         }
 
-        public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
-
         public bool HasTile(Vector3Int position) => cells.ContainsKey(position);
 
         public void ClearAllTiles() => cells.Clear();
@@ -77,11 +75,6 @@ namespace UnityEngine.Tilemaps
         public void SetTileFlags(Vector3Int position, TileFlags flags)
         {
             if (cells.TryGetValue(position, out var cell)) cell.flags = flags;
-        }
-
-        public TileFlags GetTileFlags(Vector3Int position)
-        {
-            return cells.TryGetValue(position, out var cell) ? cell.flags : TileFlags.None;
         }
 
         /// <summary>The centre of a cell in the tilemap's local space (pointy-top hexagons).</summary>

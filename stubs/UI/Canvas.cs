@@ -27,13 +27,11 @@ namespace UnityEngine
         public Camera worldCamera
         {
             get { return m_Camera; }
-            set { m_Camera = value; }
         }
 
         public float scaleFactor
         {
             get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value; }
         }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public bool ignoreParentGroups
         {
             get { return m_IgnoreParentGroups; }
-            set { m_IgnoreParentGroups = value; }
         }
 
         /// <summary>

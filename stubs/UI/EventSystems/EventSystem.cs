@@ -47,18 +47,13 @@ namespace UnityEngine.EventSystems
             return PointerOverUI() != null;
         }
 
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return IsPointerOverGameObject();
-        }
-
         public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             var over = PointerOverUI();
             if (over != null)
             {
-                raycastResults.Add(new RaycastResult { gameObject = over, screenPosition = eventDataCurrentPosition.position });
+                raycastResults.Add(new RaycastResult { gameObject = over });
             }
         }
 

@@ -3,23 +3,8 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        private readonly EventSystem eventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            this.eventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return eventSystem != null ? eventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (eventSystem != null)
-                {
-                    eventSystem.SetSelectedGameObject(value);
-                }
-            }
         }
     }
 
@@ -38,32 +23,11 @@ namespace UnityEngine.EventSystems
 
         public Vector2 position { get; set; }
 
-        public Vector2 delta { get; set; }
-
         public InputButton button { get; set; }
-
-        public int clickCount { get; set; }
-
-        public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-
-        public float distance;
-
-        public int index;
-
-        public Vector2 screenPosition;
-
-        public bool isValid
-        {
-            get { return gameObject != null; }
-        }
     }
 }

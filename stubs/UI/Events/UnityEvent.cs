@@ -19,11 +19,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.RemoveAll(c => c == call);
-        }
-
         public void RemoveAllListeners()
         {
             m_Calls.Clear();
@@ -47,16 +42,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.RemoveAll(c => c == call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
         }
 
         public void Invoke(T0 arg0)

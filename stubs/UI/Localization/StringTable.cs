@@ -8,12 +8,9 @@ namespace UnityEngine.Localization.Tables
     {
         private readonly Dictionary<string, StringTableEntry> m_Entries = new Dictionary<string, StringTableEntry>();
 
-        internal StringTable(string tableCollectionName)
+        internal StringTable()
         {
-            TableCollectionName = tableCollectionName;
         }
-
-        public string TableCollectionName { get; }
 
         public StringTableEntry GetEntry(string key)
         {
@@ -22,7 +19,7 @@ namespace UnityEngine.Localization.Tables
 
         public StringTableEntry AddEntry(string key, string localized)
         {
-            var entry = new StringTableEntry(key, localized);
+            var entry = new StringTableEntry(localized);
             m_Entries[key] = entry;
             return entry;
         }
@@ -30,20 +27,12 @@ namespace UnityEngine.Localization.Tables
 
     public class StringTableEntry
     {
-        internal StringTableEntry(string key, string value)
+        internal StringTableEntry(string value)
         {
-            Key = key;
             Value = value;
         }
 
-        public string Key { get; }
-
         public string Value { get; set; }
-
-        public string GetLocalizedString()
-        {
-            return Value;
-        }
 
         public string GetLocalizedString(params object[] args)
         {

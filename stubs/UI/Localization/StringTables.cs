@@ -32,7 +32,7 @@ namespace UnityStandIn
         /// <summary>Adds or replaces one table.</summary>
         public static void Set(string table, IDictionary<string, string> entries)
         {
-            var stringTable = new StringTable(table);
+            var stringTable = new StringTable();
             if (entries != null)
             {
                 foreach (var entry in entries)
@@ -41,11 +41,6 @@ namespace UnityStandIn
                 }
             }
             LocalizationSettings.StringDatabase.tables[table] = stringTable;
-        }
-
-        public static void Clear()
-        {
-            LocalizationSettings.StringDatabase.tables.Clear();
         }
     }
 }

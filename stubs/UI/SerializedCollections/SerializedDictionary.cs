@@ -11,9 +11,5 @@ namespace AYellowpaper.SerializedCollections
         public SerializedDictionary()
         {
         }
-
-        public SerializedDictionary(IDictionary<TKey, TValue> dictionary) : base(dictionary)
-        {
-        }
     }
 }

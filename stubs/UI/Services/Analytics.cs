@@ -46,7 +46,6 @@ namespace Unity.Services.Analytics
         public object this[string key]
         {
             get { return m_Parameters[key]; }
-            set { m_Parameters[key] = value; }
         }
 
         public void Add(string key, object value)

@@ -1,12 +1,10 @@
 // Stand-in for Unity.Services.Authentication (Unity Gaming Services, not rebuilt): one local player.
-using System;
 using System.Threading.Tasks;
 
 namespace Unity.Services.Authentication
 {
     public class SignInOptions
     {
-        public bool CreateAccount { get; set; }
     }
 
     public interface IAuthenticationService
@@ -18,12 +16,6 @@ namespace Unity.Services.Authentication
         string PlayerName { get; }
 
         Task SignInAnonymouslyAsync(SignInOptions options = null);
-
-        Task<string> GetPlayerNameAsync(bool autoGenerate = true);
-
-        Task<string> UpdatePlayerNameAsync(string playerName);
-
-        void SignOut(bool clearCredentials = false);
     }
 
     public static class AuthenticationService
@@ -31,11 +23,6 @@ namespace Unity.Services.Authentication
         private static readonly LocalAuthenticationService s_Instance = new LocalAuthenticationService();
 
         public static IAuthenticationService Instance
-        {
-            get { return s_Instance; }
-        }
-
-        internal static LocalAuthenticationService Local
         {
             get { return s_Instance; }
         }
@@ -65,26 +52,6 @@ namespace Unity.Services.Authentication
         {
             IsSignedIn = true;
             return Task.CompletedTask;
-        }
-
-        public Task<string> GetPlayerNameAsync(bool autoGenerate = true)
-        {
-            return Task.FromResult(PlayerName);
-        }
-
-        public Task<string> UpdatePlayerNameAsync(string playerName)
-        {
-            if (string.IsNullOrWhiteSpace(playerName))
-            {
-                return Task.FromException<string>(new ArgumentException("The player name is empty.", nameof(playerName)));
-            }
-            this.playerName = playerName.Trim();
-            return Task.FromResult(this.playerName);
-        }
-
-        public void SignOut(bool clearCredentials = false)
-        {
-            IsSignedIn = false;
         }
     }
 }

@@ -11,16 +11,13 @@ namespace Unity.Services.Leaderboards
 {
     public class AddPlayerScoreOptions
     {
-        public object Metadata { get; set; }
     }
 
     public class GetScoresOptions
     {
-        public int? Offset { get; set; }
+        public int? Offset { get; }
 
         public int? Limit { get; set; }
-
-        public bool IncludeMetadata { get; set; }
     }
 
     public interface ILeaderboardsService
@@ -38,11 +35,6 @@ namespace Unity.Services.Leaderboards
         {
             get { return s_Instance; }
         }
-
-        internal static LocalLeaderboardsService Local
-        {
-            get { return s_Instance; }
-        }
     }
 
     internal sealed class LocalLeaderboardsService : ILeaderboardsService
@@ -53,7 +45,6 @@ namespace Unity.Services.Leaderboards
             public string playerName;
             public double score;
             public long order;
-            public DateTime updated;
         }
 
         private readonly Dictionary<string, Dictionary<string, Best>> m_Boards = new Dictionary<string, Dictionary<string, Best>>();
@@ -84,7 +75,7 @@ namespace Unity.Services.Leaderboards
             int limit = Math.Max(1, Math.Min(1000, options?.Limit ?? 10));
             var ranked = Ranked(leaderboardId);
             var results = ranked.Skip(offset).Take(limit).ToList();
-            return Task.FromResult(new LeaderboardScoresPage(offset, limit, ranked.Count, results));
+            return Task.FromResult(new LeaderboardScoresPage(results));
         }
 
         internal void Submit(string leaderboardId, string playerId, string playerName, double score)
@@ -109,12 +100,6 @@ namespace Unity.Services.Leaderboards
             }
             best.score = score;
             best.order = m_Order++;
-            best.updated = DateTime.UtcNow;
-        }
-
-        internal void Clear()
-        {
-            m_Boards.Clear();
         }
 
         private List<LeaderboardEntry> Ranked(string leaderboardId)
@@ -126,7 +111,7 @@ namespace Unity.Services.Leaderboards
             return board.Values
                 .OrderByDescending(b => b.score)
                 .ThenBy(b => b.order)
-                .Select((b, rank) => new LeaderboardEntry(b.playerId, b.playerName, rank, b.score, null, b.updated))
+                .Select((b, rank) => new LeaderboardEntry(b.playerId, b.playerName, rank, b.score))
                 .ToList();
         }
     }
@@ -136,15 +121,12 @@ namespace Unity.Services.Leaderboards.Models
 {
     public class LeaderboardEntry
     {
-        public LeaderboardEntry(string playerId, string playerName, int rank, double score, string tier = null, DateTime updatedTime = default, string metadata = null)
+        public LeaderboardEntry(string playerId, string playerName, int rank, double score)
         {
             PlayerId = playerId;
             PlayerName = playerName;
             Rank = rank;
             Score = score;
-            Tier = tier;
-            UpdatedTime = updatedTime;
-            Metadata = metadata;
         }
 
         public string PlayerId { get; }
@@ -155,29 +137,14 @@ namespace Unity.Services.Leaderboards.Models
         public int Rank { get; }
 
         public double Score { get; }
-
-        public string Tier { get; }
-
-        public DateTime UpdatedTime { get; }
-
-        public string Metadata { get; }
     }
 
     public class LeaderboardScoresPage
     {
-        public LeaderboardScoresPage(int offset = 0, int limit = 0, int total = 0, List<LeaderboardEntry> results = null)
+        public LeaderboardScoresPage(List<LeaderboardEntry> results = null)
         {
-            Offset = offset;
-            Limit = limit;
-            Total = total;
             Results = results ?? new List<LeaderboardEntry>();
         }
-
-        public int Offset { get; }
-
-        public int Limit { get; }
-
-        public int Total { get; }
 
         public List<LeaderboardEntry> Results { get; }
     }

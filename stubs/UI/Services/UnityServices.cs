@@ -3,20 +3,10 @@ using System.Threading.Tasks;
 
 namespace Unity.Services.Core
 {
-    public enum ServicesInitializationState
-    {
-        Uninitialized,
-        Initializing,
-        Initialized,
-    }
-
     public static class UnityServices
     {
-        public static ServicesInitializationState State { get; private set; }
-
         public static Task InitializeAsync()
         {
-            State = ServicesInitializationState.Initialized;
             return Task.CompletedTask;
         }
     }

@@ -12,12 +12,6 @@ namespace UnityStandIn
     {
         private static GameObject s_Entered;
 
-        /// <summary>The UI object under the pointer (EventSystem.IsPointerOverGameObject is true while it is set and active).</summary>
-        public static GameObject Over
-        {
-            get { return EventSystem.pointerOverObject; }
-        }
-
         /// <summary>Active in hierarchy, and no enabled CanvasGroup on it or above it stops raycasts.</summary>
         public static bool CanReceivePointer(GameObject target)
         {
@@ -28,7 +22,7 @@ namespace UnityStandIn
         public static void Hover(GameObject target)
         {
             EventSystem.pointerOverObject = target;
-            var data = NewData(target, PointerEventData.InputButton.Left);
+            var data = NewData(PointerEventData.InputButton.Left);
             var old = s_Entered;
             if (old == target && old != null)
             {
@@ -44,7 +38,6 @@ namespace UnityStandIn
                 Execute<IPointerExitHandler>(t.gameObject, h => h.OnPointerExit(data));
             }
             s_Entered = target;
-            data.pointerEnter = target;
             for (var t = target != null ? target.transform : null; t != null; t = t.parent)
             {
                 if (common != null && t == common)
@@ -62,7 +55,7 @@ namespace UnityStandIn
         public static void Click(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             Hover(target);
-            var data = NewData(target, button);
+            var data = NewData(button);
             var system = EventSystem.current;
             if (system != null && HandlerObject<Selectable>(target) != system.currentSelectedGameObject)
             {
@@ -78,7 +71,6 @@ namespace UnityStandIn
             {
                 pressed = HandlerObject<IPointerClickHandler>(target);
             }
-            data.pointerPress = pressed;
             Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
             if (pressed != null && pressed == HandlerObject<IPointerClickHandler>(target))
             {
@@ -86,16 +78,13 @@ namespace UnityStandIn
             }
         }
 
-        private static PointerEventData NewData(GameObject target, PointerEventData.InputButton button)
+        private static PointerEventData NewData(PointerEventData.InputButton button)
         {
             var position = (Vector2)Input.mousePosition;
             return new PointerEventData(EventSystem.current)
             {
                 position = position,
                 button = button,
-                clickCount = 1,
-                pointerEnter = target,
-                pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = position },
             };
         }
 

@@ -14,38 +14,14 @@ namespace TMPro
         {
             private string m_Text;
 
-            private Sprite m_Image;
-
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 m_Text = text;
             }
 
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
-            }
-
             public string text
             {
                 get { return m_Text; }
-                set { m_Text = value; }
-            }
-
-            public Sprite image
-            {
-                get { return m_Image; }
-                set { m_Image = value; }
             }
         }
 
@@ -72,24 +48,17 @@ namespace TMPro
         public List<OptionData> options
         {
             get { return m_Options; }
-            set { m_Options = value; RefreshShownValue(); }
         }
 
         public DropdownEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public int value
         {
             get { return m_Value; }
             set { SetValue(value, true); }
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            SetValue(input, false);
         }
 
         public void RefreshShownValue()
@@ -99,12 +68,6 @@ namespace TMPro
                 return;
             }
             m_CaptionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? string.Empty : string.Empty;
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
         }
 
         public void AddOptions(List<string> options)

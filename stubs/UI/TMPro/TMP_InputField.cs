@@ -1,6 +1,5 @@
 // Stand-in for TMPro.TMP_InputField (TextMesh Pro package, not rebuilt). The player types by setting text.
 using System;
-using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -10,11 +9,6 @@ namespace TMPro
     {
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
         {
         }
 
@@ -28,8 +22,6 @@ namespace TMPro
 
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        private SubmitEvent m_OnEndEdit = new SubmitEvent();
-
         public TMP_Text textComponent
         {
             get { return m_TextComponent; }
@@ -42,38 +34,10 @@ namespace TMPro
             set { m_Placeholder = value; UpdateLabel(); }
         }
 
-        /// <summary>0 means no limit.</summary>
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                SetText(m_Text, true);
-            }
-        }
-
         public string text
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         protected virtual void OnEnable()

@@ -25,17 +25,6 @@ namespace TMPro
             set { m_fontSize = value; }
         }
 
-        public float alpha
-        {
-            get { return color.a; }
-            set
-            {
-                var c = color;
-                c.a = value;
-                color = c;
-            }
-        }
-
         public void SetText(string sourceText)
         {
             text = sourceText;
@@ -43,11 +32,6 @@ namespace TMPro
 
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
-        }
-
-        public Vector2 GetRenderedValues()
-        {
-            return GetRenderedValues(true);
         }
 
         /// <summary>A plain estimate of the text's size: rich text tags left out, half a font size per character, 1.2 per line.</summary>

@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         /// <summary>A left click on an active, interactable button invokes onClick.</summary>

@@ -8,18 +8,10 @@ namespace UnityEngine.UI
     {
         private Color m_Color = Color.white;
 
-        private bool m_RaycastTarget = true;
-
         public virtual Color color
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         public RectTransform rectTransform
@@ -30,12 +22,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 }

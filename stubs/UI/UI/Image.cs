@@ -15,8 +15,6 @@ namespace UnityEngine.UI
 
         private Type m_Type = Type.Simple;
 
-        private bool m_PreserveAspect;
-
         private float m_FillAmount = 1f;
 
         public Sprite sprite
@@ -29,12 +27,6 @@ namespace UnityEngine.UI
         {
             get { return m_Type; }
             set { m_Type = value; }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
         }
 
         public float fillAmount

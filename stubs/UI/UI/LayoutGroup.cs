@@ -18,13 +18,6 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        private float m_Spacing;
-
-        public float spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
-        }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup

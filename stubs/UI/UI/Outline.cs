@@ -9,8 +9,6 @@ namespace UnityEngine.UI
 
         private Vector2 m_EffectDistance = new Vector2(1f, -1f);
 
-        private bool m_UseGraphicAlpha = true;
-
         public Color effectColor
         {
             get { return m_EffectColor; }
@@ -21,12 +19,6 @@ namespace UnityEngine.UI
         {
             get { return m_EffectDistance; }
             set { m_EffectDistance = value; }
-        }
-
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set { m_UseGraphicAlpha = value; }
         }
     }
 

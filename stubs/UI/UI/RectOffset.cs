@@ -10,31 +10,13 @@ namespace UnityEngine
         {
         }
 
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
+        public int left { get; }
 
-        public int left { get; set; }
+        public int right { get; }
 
-        public int right { get; set; }
-
-        public int top { get; set; }
+        public int top { get; }
 
         public int bottom { get; set; }
-
-        public int horizontal
-        {
-            get { return left + right; }
-        }
-
-        public int vertical
-        {
-            get { return top + bottom; }
-        }
 
         public override string ToString()
         {

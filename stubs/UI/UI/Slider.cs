@@ -49,20 +49,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers == value)
-                {
-                    return;
-                }
-                m_WholeNumbers = value;
-                Set(m_Value, true);
-            }
-        }
-
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
@@ -72,7 +58,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public virtual void SetValueWithoutNotify(float input)

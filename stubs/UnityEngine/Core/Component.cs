@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine, not rebuilt).
-using System;
 using System.Collections;
 using UnityStandIn;
 
@@ -20,19 +19,7 @@ namespace UnityEngine
             set => owner.name = value;
         }
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
-
-        public bool CompareTag(string value) => owner.CompareTag(value);
-
         public T GetComponent<T>() => owner.GetComponent<T>();
-
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
 
         public T[] GetComponents<T>() => owner.GetComponents<T>();
 
@@ -74,9 +61,5 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
     }
 }

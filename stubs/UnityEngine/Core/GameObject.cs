@@ -10,10 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         private bool active = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -27,13 +23,9 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public GameObject gameObject => this;
-
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
-
-        public bool CompareTag(string value) => tag == value;
 
         public bool activeSelf => active;
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Object (Unity engine, not rebuilt): destroyed objects compare equal to null;
 // Destroy at the end of the frame, DestroyImmediate at once; Instantiate copies a whole hierarchy.
-using System;
 using System.Collections.Generic;
 using UnityStandIn;
 
@@ -50,8 +49,6 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, true, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, false, null);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -59,9 +56,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => Cloner.Clone(original, null, true, (position, rotation));
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => Cloner.Clone(original, parent, true, (position, rotation));
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
         {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentTransform;
-            set => SetParent(value, true);
         }
 
         public int childCount => children.Count;
@@ -35,7 +34,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value.x, value.y, value.z);
         }
 
         public Vector3 lossyScale
@@ -53,10 +51,6 @@ namespace UnityEngine
             get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
             set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
         }
-
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 local)
         {
@@ -98,17 +92,6 @@ namespace UnityEngine
         }
 
         public int GetSiblingIndex() => parentTransform == null ? Engine.Roots.IndexOf(gameObject) : parentTransform.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Transform Find(string path)
         {

@@ -37,10 +37,6 @@ namespace UnityEngine
         [SerializeField]
         private List<Keyframe> m_Curve = new List<Keyframe>();
 
-        public AnimationCurve()
-        {
-        }
-
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
@@ -55,23 +51,6 @@ namespace UnityEngine
                 m_Curve.Sort((a, b) => a.time.CompareTo(b.time));
             }
         }
-
-        public int length => m_Curve.Count;
-
-        public Keyframe this[int index] => m_Curve[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            if (m_Curve.Exists(k => k.time == key.time)) return -1;
-            int i = 0;
-            while (i < m_Curve.Count && m_Curve[i].time < key.time) i++;
-            m_Curve.Insert(i, key);
-            return i;
-        }
-
-        public void RemoveKey(int index) => m_Curve.RemoveAt(index);
 
         public float Evaluate(float time)
         {
@@ -91,20 +70,10 @@ namespace UnityEngine
             return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => Linear(timeStart, value, timeEnd, value);
     }
 }

@@ -23,46 +23,16 @@ namespace UnityEngine
             }
         }
 
-        public static string version { get; internal set; } = "1.0.0";
-
-        public static string productName { get; internal set; } = "HexCity";
+        public static string version { get; } = "1.0.0";
 
         public static bool isPlaying => true;
 
-        public static bool isEditor => false;
-
-        public static bool isFocused => true;
-
         public static int targetFrameRate { get; set; } = -1;
-
-        /// <summary>True once Quit was called; the host watches it (or QuitCalled) to stop.</summary>
-        internal static bool QuitRequested { get; private set; }
-
-        /// <summary>Raised when a script calls Application.Quit.</summary>
-        internal static event Action QuitCalled;
-
-        /// <summary>Raised with each address given to OpenURL.</summary>
-        internal static event Action<string> UrlOpened;
-
-        public static event Action quitting;
 
         public static void OpenURL(string url)
         {
             Console.Out.WriteLine("OpenURL: " + url);
-            UrlOpened?.Invoke(url);
         }
-
-        public static void Quit() => Quit(0);
-
-        public static void Quit(int exitCode)
-        {
-            QuitRequested = true;
-            QuitCalled?.Invoke();
-            quitting?.Invoke();
-        }
-
-        /// <summary>Forgets an earlier Quit (for a new run in the same process).</summary>
-        internal static void ResetQuit() => QuitRequested = false;
     }
 
     public enum FullScreenMode
@@ -109,8 +79,6 @@ namespace UnityEngine
 
         public static int height { get; internal set; } = 1080;
 
-        public static float dpi => 96f;
-
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static Resolution[] resolutions => new[]
@@ -125,13 +93,6 @@ namespace UnityEngine
         public static FullScreenMode fullScreenMode
         {
             get => mode;
-            set => mode = value;
-        }
-
-        public static bool fullScreen
-        {
-            get => mode != FullScreenMode.Windowed;
-            set => mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
         }
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
@@ -140,11 +101,5 @@ namespace UnityEngine
             Screen.height = height;
             mode = fullscreenMode;
         }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-            => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-
-        /// <summary>Back to 1920x1080 full screen window (for a new run in the same process).</summary>
-        internal static void Reset() => SetResolution(1920, 1080, FullScreenMode.FullScreenWindow);
     }
 }

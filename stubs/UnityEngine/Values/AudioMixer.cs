@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Audio.AudioMixer (Unity engine, not rebuilt): keeps the values set with SetFloat.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -16,7 +15,5 @@ namespace UnityEngine.Audio
 
         /// <summary>True, with the value, when it was set.</summary>
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
-
-        public bool ClearFloat(string name) => values.Remove(name);
     }
 }

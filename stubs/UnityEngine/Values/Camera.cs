@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Camera and RectTransformUtility (Unity engine, not rebuilt): an orthographic camera
 // looking along +z, unrotated; the screen is Screen.width x Screen.height pixels, origin bottom left.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,11 +10,6 @@ namespace UnityEngine
 
         [SerializeField] private bool m_Orthographic = true;
         [SerializeField] private float m_OrthographicSize = 5f;
-        [SerializeField] private float m_FieldOfView = 60f;
-        [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
-        [SerializeField] private float m_Depth;
-        [SerializeField] private Color m_BackgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 
         public Camera()
         {
@@ -39,17 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
-        {
-            get
-            {
-                all.RemoveAll(c => c.destroyed);
-                return all.FindAll(c => c.gameObject != null && c.isActiveAndEnabled).ToArray();
-            }
-        }
-
-        public static int allCamerasCount => allCameras.Length;
-
         public bool orthographic
         {
             get => m_Orthographic;
@@ -61,42 +44,6 @@ namespace UnityEngine
             get => m_OrthographicSize;
             set => m_OrthographicSize = value;
         }
-
-        public float fieldOfView
-        {
-            get => m_FieldOfView;
-            set => m_FieldOfView = value;
-        }
-
-        public float nearClipPlane
-        {
-            get => m_NearClipPlane;
-            set => m_NearClipPlane = value;
-        }
-
-        public float farClipPlane
-        {
-            get => m_FarClipPlane;
-            set => m_FarClipPlane = value;
-        }
-
-        public float depth
-        {
-            get => m_Depth;
-            set => m_Depth = value;
-        }
-
-        public Color backgroundColor
-        {
-            get => m_BackgroundColor;
-            set => m_BackgroundColor = value;
-        }
-
-        public float aspect => (float)Screen.width / Screen.height;
-
-        public int pixelWidth => Screen.width;
-
-        public int pixelHeight => Screen.height;
 
         /// <summary>World units per screen pixel.</summary>
         private float UnitsPerPixel => m_OrthographicSize / (Screen.height / 2f);
@@ -120,16 +67,6 @@ namespace UnityEngine
                 (position.y - cam.y) / k + Screen.height / 2f,
                 position.z - cam.z);
         }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-            => new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-            => new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
-
-        public Vector3 WorldToViewportPoint(Vector3 position) => ScreenToViewportPoint(WorldToScreenPoint(position));
-
-        public Vector3 ViewportToWorldPoint(Vector3 position) => ScreenToWorldPoint(ViewportToScreenPoint(position));
     }
 
     public static class RectTransformUtility
@@ -153,20 +90,5 @@ namespace UnityEngine
             }
             return true;
         }
-
-        /// <summary>The screen point in the rectangle's local space (pivot at the origin).</summary>
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = Vector2.zero;
-            if (rect == null || !ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out Vector3 world)) return false;
-            localPoint = rect.InverseTransformPoint(world);
-            return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-            => RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-            => ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
     }
 }

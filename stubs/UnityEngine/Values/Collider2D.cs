@@ -7,19 +7,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         [SerializeField] private Vector2 m_Offset;
-        [SerializeField] private bool m_IsTrigger;
-
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
-
-        public bool isTrigger
-        {
-            get => m_IsTrigger;
-            set => m_IsTrigger = value;
-        }
 
         /// <summary>The box's size in local units.</summary>
         internal virtual Vector2 LocalSize => Vector2.one;

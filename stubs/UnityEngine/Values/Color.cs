@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Color, Color32 and ColorUtility (Unity engine, not rebuilt).
+// Stand-in for UnityEngine.Color and Color32 (Unity engine, not rebuilt).
 using System;
 using System.Globalization;
 
@@ -26,58 +26,19 @@ namespace UnityEngine
 
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        public float maxColorComponent => Math.Max(Math.Max(r, g), b);
-
-        public float this[int index]
-        {
-            get => index switch
-            {
-                0 => r,
-                1 => g,
-                2 => b,
-                3 => a,
-                _ => throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!")
-            };
-            set
-            {
-                switch (index)
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
-                }
-            }
-        }
 
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Color LerpUnclamped(Color a, Color b, float t)
             => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator *(float d, Color a) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
         public static bool operator ==(Color lhs, Color rhs) => (Vector4)lhs == (Vector4)rhs;
         public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
 
         public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
         public bool Equals(Color other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color c && Equals(c);
@@ -106,75 +67,12 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static implicit operator Color32(Color c)
-            => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        private static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-        }
 
         public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color32 c && Equals(c);
         public override int GetHashCode() => r | (g << 8) | (b << 16) | (a << 24);
 
         public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
-    }
-
-    public static class ColorUtility
-    {
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}";
-        }
-
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
-        }
-
-        public static bool TryParseHtmlString(string htmlString, out Color color)
-        {
-            color = new Color(0f, 0f, 0f, 1f);
-            if (string.IsNullOrEmpty(htmlString)) return false;
-            string s = htmlString.Trim();
-            if (s[0] != '#')
-            {
-                switch (s.ToLowerInvariant())
-                {
-                    case "red": color = Color.red; return true;
-                    case "green": color = Color.green; return true;
-                    case "blue": color = Color.blue; return true;
-                    case "white": color = Color.white; return true;
-                    case "black": color = Color.black; return true;
-                    case "yellow": color = Color.yellow; return true;
-                    case "cyan": color = Color.cyan; return true;
-                    case "magenta": color = Color.magenta; return true;
-                    case "gray":
-                    case "grey": color = Color.gray; return true;
-                    case "clear": color = Color.clear; return true;
-                    default: return false;
-                }
-            }
-            s = s.Substring(1);
-            if (s.Length == 3 || s.Length == 4)
-            {
-                var wide = new System.Text.StringBuilder();
-                foreach (char ch in s) wide.Append(ch).Append(ch);
-                s = wide.ToString();
-            }
-            if (s.Length != 6 && s.Length != 8) return false;
-            if (!uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
-            if (s.Length == 6) v = (v << 8) | 0xFF;
-            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
-            return true;
-        }
     }
 }

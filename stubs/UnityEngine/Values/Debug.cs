@@ -21,33 +21,12 @@ namespace UnityEngine
 
         private static readonly object Gate = new object();
 
-        /// <summary>Raised for every message, with its type and text (without prefix).</summary>
-        internal static event Action<LogType, string> Logged;
-
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) Write(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Write(LogType.Assert, message);
-        }
 
         private static void Write(LogType type, object message)
         {
@@ -71,7 +50,6 @@ namespace UnityEngine
                 Output.WriteLine(prefix + text);
                 Output.Flush();
             }
-            Logged?.Invoke(type, text);
         }
     }
 }

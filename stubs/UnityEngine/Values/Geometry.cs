@@ -21,88 +21,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
-        public Vector2 position
-        {
-            get => new Vector2(x, y);
-            set
-            {
-                x = value.x;
-                y = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(width, height);
-            set
-            {
-                width = value.x;
-                height = value.y;
-            }
-        }
-
-        public Vector2 center
-        {
-            get => new Vector2(x + width / 2f, y + height / 2f);
-            set
-            {
-                x = value.x - width / 2f;
-                y = value.y - height / 2f;
-            }
-        }
-
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
-
-        public float xMin
-        {
-            get => Math.Min(x, x + width);
-            set
-            {
-                float old = xMax;
-                x = value;
-                width = old - x;
-            }
-        }
-
-        public float yMin
-        {
-            get => Math.Min(y, y + height);
-            set
-            {
-                float old = yMax;
-                y = value;
-                height = old - y;
-            }
-        }
-
-        public float xMax
-        {
-            get => Math.Max(x, x + width);
-            set => width = value - x;
-        }
-
-        public float yMax
-        {
-            get => Math.Max(y, y + height);
-            set => height = value - y;
-        }
-
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
-        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
-
         public bool Equals(Rect other) => x == other.x && y == other.y && width == other.width && height == other.height;
         public override bool Equals(object other) => other is Rect r && Equals(r);
         public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
@@ -129,59 +47,21 @@ namespace UnityEngine
         public Vector3 center
         {
             get => m_Center;
-            set => m_Center = value;
-        }
-
-        public Vector3 size
-        {
-            get => m_Extents * 2f;
-            set => m_Extents = value * 0.5f;
         }
 
         public Vector3 extents
         {
             get => m_Extents;
-            set => m_Extents = value;
         }
 
         public Vector3 min
         {
             get => m_Center - m_Extents;
-            set => SetMinMax(value, max);
         }
 
         public Vector3 max
         {
             get => m_Center + m_Extents;
-            set => SetMinMax(min, value);
-        }
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
-        }
-
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds other)
-        {
-            Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
-            return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
         }
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
@@ -206,126 +86,36 @@ namespace UnityEngine
             m_Size = new Vector3Int(sizeX, sizeY, sizeZ);
         }
 
-        public BoundsInt(Vector3Int position, Vector3Int size)
-        {
-            m_Position = position;
-            m_Size = size;
-        }
-
-        public Vector3Int position
-        {
-            get => m_Position;
-            set => m_Position = value;
-        }
-
-        public Vector3Int size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
-        public int x
-        {
-            get => m_Position.x;
-            set => m_Position.x = value;
-        }
-
-        public int y
-        {
-            get => m_Position.y;
-            set => m_Position.y = value;
-        }
-
-        public int z
-        {
-            get => m_Position.z;
-            set => m_Position.z = value;
-        }
-
-        public Vector3 center => new Vector3(x + m_Size.x / 2f, y + m_Size.y / 2f, z + m_Size.z / 2f);
-
-        public Vector3Int min
-        {
-            get => new Vector3Int(xMin, yMin, zMin);
-            set
-            {
-                xMin = value.x;
-                yMin = value.y;
-                zMin = value.z;
-            }
-        }
-
-        public Vector3Int max
-        {
-            get => new Vector3Int(xMax, yMax, zMax);
-            set
-            {
-                xMax = value.x;
-                yMax = value.y;
-                zMax = value.z;
-            }
-        }
-
         public int xMin
         {
             get => Math.Min(m_Position.x, m_Position.x + m_Size.x);
-            set
-            {
-                int old = xMax;
-                m_Position.x = value;
-                m_Size.x = old - value;
-            }
         }
 
         public int yMin
         {
             get => Math.Min(m_Position.y, m_Position.y + m_Size.y);
-            set
-            {
-                int old = yMax;
-                m_Position.y = value;
-                m_Size.y = old - value;
-            }
         }
 
         public int zMin
         {
             get => Math.Min(m_Position.z, m_Position.z + m_Size.z);
-            set
-            {
-                int old = zMax;
-                m_Position.z = value;
-                m_Size.z = old - value;
-            }
         }
 
         /// <summary>Exclusive, as in Unity: position + size.</summary>
         public int xMax
         {
             get => Math.Max(m_Position.x, m_Position.x + m_Size.x);
-            set => m_Size.x = value - m_Position.x;
         }
 
         public int yMax
         {
             get => Math.Max(m_Position.y, m_Position.y + m_Size.y);
-            set => m_Size.y = value - m_Position.y;
         }
 
         public int zMax
         {
             get => Math.Max(m_Position.z, m_Position.z + m_Size.z);
-            set => m_Size.z = value - m_Position.z;
         }
-
-        public void SetMinMax(Vector3Int minPosition, Vector3Int maxPosition)
-        {
-            m_Position = minPosition;
-            m_Size = maxPosition - minPosition;
-        }
-
-        public bool Contains(Vector3Int p)
-            => p.x >= xMin && p.y >= yMin && p.z >= zMin && p.x < xMax && p.y < yMax && p.z < zMax;
 
         /// <summary>Every cell inside, x fastest, then y, then z (as Unity's PositionEnumerator).</summary>
         public IEnumerable<Vector3Int> allPositionsWithin

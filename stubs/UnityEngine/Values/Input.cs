@@ -12,26 +12,15 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> releaseNextFrame = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static Vector3 mouse;
         private static Vector2 mouseDelta;
         private static float scroll;
 
         public static Vector3 mousePosition => mouse;
 
-        public static Vector2 mouseScrollDelta => new Vector2(0f, scroll * 10f);
-
-        public static bool anyKey => held.Count > 0;
-
         public static bool anyKeyDown => down.Count > 0;
 
-        public static bool mousePresent => true;
-
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         public static bool GetMouseButton(int button) => held.Contains(MouseKey(button));
 
@@ -40,7 +29,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => up.Contains(MouseKey(button));
 
         /// <summary>"Mouse ScrollWheel" (this frame's scroll), "Mouse X"/"Mouse Y" (this frame's mouse move, x0.1),
-        /// and any axis the host set with SetAxis; 0 otherwise.</summary>
+        /// 0 otherwise.</summary>
         public static float GetAxis(string axisName)
         {
             switch (axisName)
@@ -48,11 +37,9 @@ namespace UnityEngine
                 case "Mouse ScrollWheel": return scroll;
                 case "Mouse X": return mouseDelta.x * 0.1f;
                 case "Mouse Y": return mouseDelta.y * 0.1f;
-                default: return axes.TryGetValue(axisName, out float v) ? v : 0f;
+                default: return 0f;
             }
         }
-
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         private static KeyCode MouseKey(int button)
         {
@@ -68,12 +55,6 @@ namespace UnityEngine
             mouseDelta += new Vector2(position.x - mouse.x, position.y - mouse.y);
             mouse = position;
         }
-
-        /// <summary>Same as SetMousePosition.</summary>
-        internal static void SetMouse(Vector3 position) => SetMousePosition(position);
-
-        /// <summary>Same as TapKey: down this frame, up the next.</summary>
-        internal static void Press(KeyCode key) => TapKey(key);
 
         /// <summary>The key goes down this frame and stays held until ReleaseKey.</summary>
         internal static void PressKey(KeyCode key)
@@ -102,14 +83,8 @@ namespace UnityEngine
         /// <summary>The mouse button goes up this frame.</summary>
         internal static void ReleaseMouseButton(int button) => ReleaseKey(MouseKey(button));
 
-        /// <summary>A click: the button down (and held) this frame, up the next frame.</summary>
-        internal static void ClickMouseButton(int button) => TapKey(MouseKey(button));
-
         /// <summary>The mouse wheel turns by this amount (GetAxis("Mouse ScrollWheel")) for this frame.</summary>
         internal static void Scroll(float amount) => scroll += amount;
-
-        /// <summary>Sets an axis (other than the mouse ones) until set again.</summary>
-        internal static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
         /// <summary>End of a frame: clears the one-frame flags; taps made last frame go up for the next one.</summary>
         internal static void EndFrame()
@@ -132,7 +107,6 @@ namespace UnityEngine
             down.Clear();
             up.Clear();
             releaseNextFrame.Clear();
-            axes.Clear();
             scroll = 0f;
             mouseDelta = Vector2.zero;
             mouse = Vector3.zero;

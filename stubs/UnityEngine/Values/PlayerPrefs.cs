@@ -22,13 +22,6 @@ namespace UnityEngine
 
         internal static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
 
-        /// <summary>Forgets the values in memory: the next call reads the file again (from the current persistentDataPath).</summary>
-        internal static void ForgetCache()
-        {
-            store = null;
-            loadedFrom = null;
-        }
-
         private static Store Data
         {
             get
@@ -60,8 +53,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
 
         public static void SetInt(string key, int value)
         {
@@ -77,25 +68,11 @@ namespace UnityEngine
             Save();
         }
 
-        public static void SetString(string key, string value)
-        {
-            Remove(key);
-            Data.strings[key] = value ?? "";
-            Save();
-        }
-
         public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
 
         public static void DeleteKey(string key)
         {
             Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            loadedFrom = FilePath;
             Save();
         }
 

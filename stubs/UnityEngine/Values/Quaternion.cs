@@ -33,14 +33,6 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            double h = angle * Mathf.Deg2Rad * 0.5;
-            float s = (float)Math.Sin(h);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-        }
-
         public Vector3 eulerAngles
         {
             get
@@ -62,7 +54,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set => this = Euler(value);
         }
 
         private static float Wrap(float angle)
@@ -72,49 +63,7 @@ namespace UnityEngine
             return angle >= 360f ? 0f : angle + 0f;
         }
 
-        public Quaternion normalized
-        {
-            get
-            {
-                float m = (float)Math.Sqrt(Dot(this, this));
-                return m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m);
-            }
-        }
-
-        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float cos = Dot(a, b);
-            if (cos < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                cos = -cos;
-            }
-            if (cos > 0.9995f) return LerpUnclamped(a, b, t);
-            double theta = Math.Acos(cos);
-            double sin = Math.Sin(theta);
-            float wa = (float)(Math.Sin((1 - t) * theta) / sin), wb = (float)(Math.Sin(t * theta) / sin);
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
 
         public static Quaternion operator *(Quaternion l, Quaternion r)
         {

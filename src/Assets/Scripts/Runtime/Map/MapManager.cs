@@ -205,7 +205,7 @@ public class MapManager : MonoBehaviour
             revealedTilesTotal++;
             
             if (ctx.explorationCurseEveryN > 1 && revealedTilesTotal % ctx.explorationCurseEveryN == 0)
-                EmpowerCommandBase.ApplyCurseToTile(checkPos);
+                { UpdateGraph(); EmpowerCommandBase.ApplyCurseToTile(checkPos); }
         }
         
         int bonusReveal = Mathf.Max(0, ctx.explorationRevealCountBonus);
@@ -270,7 +270,7 @@ public class MapManager : MonoBehaviour
                     revealedTilesTotal++;
                     
                     if (ctx.explorationCurseEveryN > 1 && revealedTilesTotal % ctx.explorationCurseEveryN == 0)
-                        EmpowerCommandBase.ApplyCurseToTile(cell);
+                        { UpdateGraph(); EmpowerCommandBase.ApplyCurseToTile(cell); }
                 }
             }
         }
