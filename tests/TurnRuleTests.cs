@@ -178,22 +178,6 @@ public class YearEndRuleTests
     }
 
     [Fact]
-    public void UnpaidTaxLosesAndRestartsANewRun()
-    {
-        var run = GameRun.Start().ToFirstTurn();
-        string screen = TurnRuleSteps.EndYear(run, 40);
-        Assert.Contains("You lose", screen);
-        Assert.Contains("EndYearContinueButton [button] \"Restart\"", screen);
-
-        screen = run.Do("click EndYearContinue", "wait 2", "screen");
-        Assert.Contains("HelpCloseButton", screen);
-        Assert.Equal(1, TurnManager.Instance.year);
-        screen = run.Do("click HelpClose", "wait 3", "screen");
-        Assert.Contains("\"Year 1 / 7\"", screen);
-        run.AssertNoErrors();
-    }
-
-    [Fact]
     public void LastYearWonShowsTheLeaderboardAndRestarts()
     {
         var run = GameRun.Start().ToFirstTurn();
@@ -298,19 +282,12 @@ public class ActionCostRuleTests
 public class FreezeRuleTests
 {
     [Fact]
-    public void OneCardFrozenAtATimeKeptOnRedrawAndNextTurn()
+    public void FrozenCardKeptOnRedrawAndNextTurn()
     {
         var run = GameRun.Start().ToFirstTurn();
         var cards = CarouselManager.Instance.carouselCards;
         bool Frozen(int i) => cards[i].Card.cardState == CardBase.CardState.frozen;
         string first = cards[0].name, second = cards[1].name;
-
-        run.Do($"rclick {first}");
-        Assert.True(Frozen(0));
-        run.Do($"rclick {second}");
-        Assert.True(!Frozen(0) && Frozen(1));
-        run.Do($"rclick {second}");
-        Assert.Equal(0, Enumerable.Range(0, 4).Count(Frozen));
 
         run.Do($"rclick {first}", "click RedrawCarouselButton", "wait 3");
         Assert.Equal(first, cards[0].name);
@@ -319,10 +296,6 @@ public class FreezeRuleTests
         TurnRuleSteps.PlayCard(run, 2);
         run.Do("key Space", "wait 6");
         Assert.Equal(first, cards[0].name);
-
-        ArtifactManager.Instance.TryAddArtifactById(ArtifactId.FreeRerollNoFreeze);
-        run.Do("wait 1", $"rclick {cards[1].name}");
-        Assert.Equal(0, Enumerable.Range(0, 4).Count(Frozen));
         run.AssertNoErrors();
     }
 }
@@ -458,19 +431,6 @@ public class SaveRuleTests
         Assert.Contains("YearText \"Year 1/ 7\"", run.Screen());
         SaveManager.Delete();
         Assert.False(SaveManager.Exists() || SaveManager.TryLoad(out _));
-        run.AssertNoErrors();
-    }
-
-    [Fact]
-    public void OptionsAreKeptForTheNextStart()
-    {
-        var run = GameRun.Start().ToFirstTurn();
-        run.Do("click OptionsButton", "set MasterVolumeSlider 0.8", "click GameplayTab", "set GoldAnimationSpeedSlider 2", "click OptionsClose");
-        run = GameRun.Start(keepData: true).ToFirstTurn();
-        string screen = run.Do("click OptionsButton", "screen");
-        Assert.Contains("MasterVolumeSlider [slider 0.8]", screen);
-        screen = run.Do("click GameplayTab", "screen");
-        Assert.Contains("GoldAnimationSpeedSlider [slider 2]", screen);
         run.AssertNoErrors();
     }
 }

@@ -105,12 +105,11 @@ namespace DG.Tweening
     {
         public static Sequence Sequence() => TweenManager.Add(new Sequence());
 
-        /// <summary>Kills the tweens whose target or id is the one given; answers how many.</summary>
+        /// <summary>Kills the tweens whose target is the one given; answers how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             if (targetOrId == null) return 0;
-            return TweenManager.KillWhere(
-                t => ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId)), complete);
+            return TweenManager.KillWhere(t => ReferenceEquals(t.target, targetOrId), complete);
         }
     }
 

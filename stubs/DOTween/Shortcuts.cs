@@ -39,25 +39,13 @@ namespace DG.Tweening
         /// <summary>Rotates (world) to the Euler angles given, by the shortest way.</summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            Vector3 start = default;
-            Vector3 change = default;
-            return Make(target, duration, () =>
-            {
-                start = target.rotation.eulerAngles;
-                change = ShortestChange(start, endValue);
-            }, f => target.rotation = f >= 1f ? Quaternion.Euler(endValue) : Quaternion.Euler(Add(start, change, f)));
+            return RotateTo(target, endValue, duration, () => target.rotation, r => target.rotation = r);
         }
 
         /// <summary>Rotates (local) to the Euler angles given, by the shortest way.</summary>
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            Vector3 start = default;
-            Vector3 change = default;
-            return Make(target, duration, () =>
-            {
-                start = target.localRotation.eulerAngles;
-                change = ShortestChange(start, endValue);
-            }, f => target.localRotation = f >= 1f ? Quaternion.Euler(endValue) : Quaternion.Euler(Add(start, change, f)));
+            return RotateTo(target, endValue, duration, () => target.localRotation, r => target.localRotation = r);
         }
 
         /// <summary>Scale bounces around its start (decaying) and ends back on it.</summary>
@@ -90,6 +78,17 @@ namespace DG.Tweening
         internal static Tweener Make(object target, float duration, Action startup, Action<float> apply)
         {
             return TweenManager.Add(new ActionTweener(target, duration, startup, apply));
+        }
+
+        private static Tweener RotateTo(Transform target, Vector3 endValue, float duration, Func<Quaternion> get, Action<Quaternion> set)
+        {
+            Vector3 start = default;
+            Vector3 change = default;
+            return Make(target, duration, () =>
+            {
+                start = get().eulerAngles;
+                change = ShortestChange(start, endValue);
+            }, f => set(f >= 1f ? Quaternion.Euler(endValue) : Quaternion.Euler(Add(start, change, f))));
         }
 
         internal static float Lerp(float a, float b, float f) => a + (b - a) * f;

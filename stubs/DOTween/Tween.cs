@@ -49,9 +49,7 @@ namespace DG.Tweening
         internal bool ignoreTimeScale;
         internal bool autoKill = true;
         internal object target;
-        internal object id;
 
-        internal TweenCallback onStart;
         internal TweenCallback onUpdate;
         internal TweenCallback onStepComplete;
         internal TweenCallback onComplete;
@@ -149,8 +147,6 @@ namespace DG.Tweening
             {
                 startupDone = true;
                 Startup();
-                Fire(onStart);
-                if (!active) return;
             }
             int total = TotalLoops;
             double full = FullDuration;

@@ -1,5 +1,6 @@
 // Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions and TweenExtensions (DOTween plugin, not
 // rebuilt): the chained settings (SetEase, SetLoops, OnComplete...), Sequence building and tween control.
+using System;
 using DG.Tweening.Core;
 using UnityEngine;
 
@@ -7,12 +8,7 @@ namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            if (t == null || !t.active) return t;
-            t.ease = ease;
-            return t;
-        }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => Set(t, x => x.ease = ease);
 
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
@@ -31,54 +27,36 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t == null || !t.active) return t;
-            t.onUpdate = action;
-            return t;
-        }
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onUpdate = action);
 
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t == null || !t.active) return t;
-            t.onComplete = action;
-            return t;
-        }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onComplete = action);
 
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
+        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onKill = action);
+
+        /// <summary>Changes a setting of a live tween; answers the tween, for chaining.</summary>
+        private static T Set<T>(T t, Action<T> change) where T : Tween
         {
-            if (t == null || !t.active) return t;
-            t.onKill = action;
+            if (t != null && t.active) change(t);
             return t;
         }
 
         /// <summary>Adds a tween at the end of the Sequence.</summary>
-        public static Sequence Append(this Sequence s, Tween t)
-        {
-            if (s == null || !s.active || s.startupDone) return s;
-            s.DoInsert(s.duration, t);
-            return s;
-        }
+        public static Sequence Append(this Sequence s, Tween t) => Build(s, () => s.DoInsert(s.duration, t));
 
         /// <summary>Adds a tween at the same time as the last one appended or inserted.</summary>
-        public static Sequence Join(this Sequence s, Tween t)
-        {
-            if (s == null || !s.active || s.startupDone) return s;
-            s.DoInsert(s.lastTweenInsertTime, t);
-            return s;
-        }
+        public static Sequence Join(this Sequence s, Tween t) => Build(s, () => s.DoInsert(s.lastTweenInsertTime, t));
 
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            if (s == null || !s.active || s.startupDone) return s;
-            s.DoAppendInterval(interval);
-            return s;
-        }
+        public static Sequence AppendInterval(this Sequence s, float interval) => Build(s, () => s.DoAppendInterval(interval));
 
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
-            if (s == null || !s.active || s.startupDone || callback == null) return s;
-            s.DoInsertCallback(s.duration, callback);
+            return callback == null ? s : Build(s, () => s.DoInsertCallback(s.duration, callback));
+        }
+
+        /// <summary>Adds to a live Sequence that has not started playing yet; answers the Sequence, for chaining.</summary>
+        private static Sequence Build(Sequence s, Action add)
+        {
+            if (s != null && s.active && !s.startupDone) add();
             return s;
         }
     }

@@ -12,26 +12,10 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
 
-        private Camera m_Camera;
+        public Camera worldCamera { get; }
 
-        private float m_ScaleFactor = 1f;
-
-        public RenderMode renderMode
-        {
-            get { return m_RenderMode; }
-            set { m_RenderMode = value; }
-        }
-
-        public Camera worldCamera
-        {
-            get { return m_Camera; }
-        }
-
-        public float scaleFactor
-        {
-            get { return m_ScaleFactor; }
-        }
+        public float scaleFactor { get; } = 1f;
     }
 }

@@ -11,9 +11,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Host hook: the UI object under the player's pointer, or null when the pointer is not on the UI.</summary>
         internal static GameObject pointerOverObject;
 
-        [System.NonSerialized]
-        private GameObject m_CurrentSelected;
-
         /// <summary>The last enabled EventSystem.</summary>
         public static EventSystem current
         {
@@ -32,14 +29,12 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return m_CurrentSelected; }
-        }
+        [field: System.NonSerialized]
+        public GameObject currentSelectedGameObject { get; private set; }
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            m_CurrentSelected = selected;
+            currentSelectedGameObject = selected;
         }
 
         public bool IsPointerOverGameObject()

@@ -7,16 +7,11 @@ namespace UnityEngine.Localization.Settings
 {
     public class LocalizationSettings
     {
-        private static readonly LocalizedStringDatabase s_StringDatabase = new LocalizedStringDatabase();
-
         private LocalizationSettings()
         {
         }
 
-        public static LocalizedStringDatabase StringDatabase
-        {
-            get { return s_StringDatabase; }
-        }
+        public static LocalizedStringDatabase StringDatabase { get; } = new LocalizedStringDatabase();
     }
 
     public class LocalizedStringDatabase

@@ -18,17 +18,9 @@ namespace Unity.Services.Analytics
 
     public static class AnalyticsService
     {
-        private static readonly LocalAnalyticsService s_Instance = new LocalAnalyticsService();
+        public static IAnalyticsService Instance => Local;
 
-        public static IAnalyticsService Instance
-        {
-            get { return s_Instance; }
-        }
-
-        internal static LocalAnalyticsService Local
-        {
-            get { return s_Instance; }
-        }
+        internal static LocalAnalyticsService Local { get; } = new LocalAnalyticsService();
     }
 
     /// <summary>A custom event: a name and its parameters (a collection initialiser adds them).</summary>

@@ -20,12 +20,7 @@ namespace Unity.Services.Authentication
 
     public static class AuthenticationService
     {
-        private static readonly LocalAuthenticationService s_Instance = new LocalAuthenticationService();
-
-        public static IAuthenticationService Instance
-        {
-            get { return s_Instance; }
-        }
+        public static IAuthenticationService Instance { get; } = new LocalAuthenticationService();
     }
 
     internal sealed class LocalAuthenticationService : IAuthenticationService

@@ -29,12 +29,7 @@ namespace Unity.Services.Leaderboards
 
     public static class LeaderboardsService
     {
-        private static readonly LocalLeaderboardsService s_Instance = new LocalLeaderboardsService();
-
-        public static ILeaderboardsService Instance
-        {
-            get { return s_Instance; }
-        }
+        public static ILeaderboardsService Instance { get; } = new LocalLeaderboardsService();
     }
 
     internal sealed class LocalLeaderboardsService : ILeaderboardsService

@@ -12,17 +12,12 @@ namespace TMPro
         [Serializable]
         public class OptionData
         {
-            private string m_Text;
-
             public OptionData(string text)
             {
-                m_Text = text;
+                this.text = text;
             }
 
-            public string text
-            {
-                get { return m_Text; }
-            }
+            public string text { get; }
         }
 
         [Serializable]
@@ -32,11 +27,7 @@ namespace TMPro
 
         private TMP_Text m_CaptionText;
 
-        private List<OptionData> m_Options = new List<OptionData>();
-
         private int m_Value;
-
-        private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
         /// <summary>Shows the chosen option's text (RefreshShownValue writes it).</summary>
         public TMP_Text captionText
@@ -45,15 +36,9 @@ namespace TMPro
             set { m_CaptionText = value; RefreshShownValue(); }
         }
 
-        public List<OptionData> options
-        {
-            get { return m_Options; }
-        }
+        public List<OptionData> options { get; } = new List<OptionData>();
 
-        public DropdownEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-        }
+        public DropdownEvent onValueChanged { get; } = new DropdownEvent();
 
         public int value
         {
@@ -67,21 +52,21 @@ namespace TMPro
             {
                 return;
             }
-            m_CaptionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? string.Empty : string.Empty;
+            m_CaptionText.text = m_Value >= 0 && m_Value < options.Count ? options[m_Value].text ?? string.Empty : string.Empty;
         }
 
         public void AddOptions(List<string> options)
         {
             foreach (var option in options)
             {
-                m_Options.Add(new OptionData(option));
+                this.options.Add(new OptionData(option));
             }
             RefreshShownValue();
         }
 
         public void ClearOptions()
         {
-            m_Options.Clear();
+            options.Clear();
             m_Value = 0;
             RefreshShownValue();
         }
@@ -89,15 +74,15 @@ namespace TMPro
         /// <summary>Ignored without options or when unchanged; clamped to the options; fires onValueChanged.</summary>
         private void SetValue(int input, bool sendCallback)
         {
-            if (input == m_Value || m_Options.Count == 0)
+            if (input == m_Value || options.Count == 0)
             {
                 return;
             }
-            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
+            m_Value = Mathf.Clamp(input, 0, options.Count - 1);
             RefreshShownValue();
             if (sendCallback)
             {
-                m_OnValueChanged.Invoke(m_Value);
+                onValueChanged.Invoke(m_Value);
             }
         }
     }

@@ -11,19 +11,13 @@ namespace TMPro
 
         protected string m_text = string.Empty;
 
-        private float m_fontSize = 36f;
-
         public virtual string text
         {
             get { return m_text; }
             set { m_text = value ?? string.Empty; }
         }
 
-        public float fontSize
-        {
-            get { return m_fontSize; }
-            set { m_fontSize = value; }
-        }
+        public float fontSize { get; set; } = 36f;
 
         public void SetText(string sourceText)
         {
@@ -48,7 +42,7 @@ namespace TMPro
             {
                 longest = Mathf.Max(longest, line.Length);
             }
-            return new Vector2(longest * m_fontSize * 0.5f, lines.Length * m_fontSize * 1.2f);
+            return new Vector2(longest * fontSize * 0.5f, lines.Length * fontSize * 1.2f);
         }
     }
 

@@ -12,12 +12,7 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-        }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         /// <summary>A left click on an active, interactable button invokes onClick.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -30,7 +25,7 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            m_OnClick.Invoke();
+            onClick.Invoke();
         }
     }
 }

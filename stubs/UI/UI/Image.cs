@@ -11,23 +11,11 @@ namespace UnityEngine.UI
             Filled = 3,
         }
 
-        private Sprite m_Sprite;
-
-        private Type m_Type = Type.Simple;
-
         private float m_FillAmount = 1f;
 
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
+        public Sprite sprite { get; set; }
 
-        public Type type
-        {
-            get { return m_Type; }
-            set { m_Type = value; }
-        }
+        public Type type { get; set; } = Type.Simple;
 
         public float fillAmount
         {

@@ -7,13 +7,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
-        private RectOffset m_Padding = new RectOffset();
-
-        public RectOffset padding
-        {
-            get { return m_Padding; }
-            set { m_Padding = value; }
-        }
+        public RectOffset padding { get; set; } = new RectOffset();
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup

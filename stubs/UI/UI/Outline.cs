@@ -5,21 +5,9 @@ namespace UnityEngine.UI
 {
     public class Shadow : UIBehaviour
     {
-        private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
 
-        private Vector2 m_EffectDistance = new Vector2(1f, -1f);
-
-        public Color effectColor
-        {
-            get { return m_EffectColor; }
-            set { m_EffectColor = value; }
-        }
-
-        public Vector2 effectDistance
-        {
-            get { return m_EffectDistance; }
-            set { m_EffectDistance = value; }
-        }
+        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
     }
 
     public class Outline : Shadow

@@ -6,18 +6,12 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour, IPointerDownHandler
     {
-        private bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        public bool interactable { get; set; } = true;
 
         /// <summary>Interactable, and no enabled CanvasGroup on it or above it forbids interaction.</summary>
         public virtual bool IsInteractable()
         {
-            return m_Interactable && CanvasGroup.AllAllow(gameObject, g => g.interactable);
+            return interactable && CanvasGroup.AllAllow(gameObject, g => g.interactable);
         }
 
         public virtual void Select()

@@ -6,26 +6,25 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        internal GameObject owner;
         internal bool awoken;
 
-        public GameObject gameObject => owner;
+        public GameObject gameObject { get; internal set; }
 
-        public Transform transform => owner.transform;
+        public Transform transform => gameObject.transform;
 
         public override string name
         {
-            get => owner.name;
-            set => owner.name = value;
+            get => gameObject.name;
+            set => gameObject.name = value;
         }
 
-        public T GetComponent<T>() => owner.GetComponent<T>();
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -39,13 +38,13 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (owner != null && owner.activeInHierarchy && awoken) Engine.Send(this, value ? "OnEnable" : "OnDisable");
+                if (gameObject != null && gameObject.activeInHierarchy && awoken) Engine.Send(this, value ? "OnEnable" : "OnDisable");
             }
         }
 
         internal void SetEnabledRaw(bool value) => isEnabled = value;
 
-        public bool isActiveAndEnabled => isEnabled && !destroyed && owner != null && owner.activeInHierarchy;
+        public bool isActiveAndEnabled => isEnabled && !destroyed && gameObject != null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

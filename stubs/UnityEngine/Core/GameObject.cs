@@ -8,7 +8,6 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        private bool active = true;
 
         public GameObject(string name, params Type[] components)
         {
@@ -27,23 +26,23 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool activeSelf => active;
+        public bool activeSelf { get; private set; } = true;
 
-        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
-            if (active == value) return;
+            if (activeSelf == value) return;
             bool before = activeInHierarchy;
-            active = value;
+            activeSelf = value;
             if (before != activeInHierarchy) Engine.ActivationChanged(this, !before);
         }
 
-        internal void SetActiveRaw(bool value) => active = value;
+        internal void SetActiveRaw(bool value) => activeSelf = value;
 
         internal void Attach(Component c)
         {
-            c.owner = this;
+            c.gameObject = this;
             components.Add(c);
             Engine.Register(c);
         }

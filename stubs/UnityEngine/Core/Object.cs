@@ -15,14 +15,9 @@ namespace UnityEngine
     {
         private static int nextId;
         private readonly int id = ++nextId;
-        private string objectName = "";
         internal bool destroyed;
 
-        public virtual string name
-        {
-            get => objectName;
-            set => objectName = value;
-        }
+        public virtual string name { get; set; } = "";
 
         public int GetInstanceID() => id;
 

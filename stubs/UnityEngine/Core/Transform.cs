@@ -8,16 +8,12 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition { get; set; } = Vector3.zero;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-        }
+        public Transform parent { get; private set; }
 
         public int childCount => children.Count;
 
@@ -27,29 +23,26 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
-            set => localRotation = parentTransform == null ? value : Inverse(parentTransform.rotation) * value;
+            get => parent == null ? localRotation : parent.rotation * localRotation;
+            set => localRotation = parent == null ? value : Inverse(parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale
         {
             get
             {
-                if (parentTransform == null) return localScale;
-                var p = parentTransform.lossyScale;
+                if (parent == null) return localScale;
+                var p = parent.lossyScale;
                 return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
             }
         }
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
-            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+            get => parent == null ? localPosition : parent.TransformPoint(localPosition);
+            set => localPosition = parent == null ? value : parent.InverseTransformPoint(value);
         }
 
         public Vector3 TransformPoint(Vector3 local)
@@ -73,13 +66,13 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            if (newParent == parentTransform) return;
+            if (newParent == parent) return;
             bool wasActive = gameObject.activeInHierarchy;
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
-            if (parentTransform != null) parentTransform.children.Remove(this);
+            if (parent != null) parent.children.Remove(this);
             else Engine.RemoveRoot(gameObject);
-            parentTransform = newParent;
+            parent = newParent;
             if (newParent != null) newParent.children.Add(this);
             else Engine.AddRoot(gameObject);
             if (worldPositionStays)
@@ -91,7 +84,7 @@ namespace UnityEngine
             if (wasActive != nowActive) Engine.ActivationChanged(gameObject, nowActive);
         }
 
-        public int GetSiblingIndex() => parentTransform == null ? Engine.Roots.IndexOf(gameObject) : parentTransform.children.IndexOf(this);
+        public int GetSiblingIndex() => parent == null ? Engine.Roots.IndexOf(gameObject) : parent.children.IndexOf(this);
 
         public Transform Find(string path)
         {
@@ -108,16 +101,16 @@ namespace UnityEngine
         {
             var rect = new RectTransform
             {
-                owner = owner,
-                parentTransform = parentTransform,
+                gameObject = gameObject,
+                parent = parent,
                 localPosition = localPosition,
                 localRotation = localRotation,
                 localScale = localScale
             };
             rect.children.AddRange(children);
-            foreach (var child in children) child.parentTransform = rect;
-            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = rect;
-            owner.components[0] = rect;
+            foreach (var child in children) child.parent = rect;
+            if (parent != null) parent.children[parent.children.IndexOf(this)] = rect;
+            gameObject.components[0] = rect;
             Engine.Unregister(this);
             Engine.Register(rect);
             destroyed = true;

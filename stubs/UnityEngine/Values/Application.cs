@@ -45,36 +45,18 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        private int m_Width;
-        private int m_Height;
-        private int m_RefreshRate;
+        public int width { get; set; }
 
-        public int width
-        {
-            get => m_Width;
-            set => m_Width = value;
-        }
+        public int height { get; set; }
 
-        public int height
-        {
-            get => m_Height;
-            set => m_Height = value;
-        }
+        public int refreshRate { get; set; }
 
-        public int refreshRate
-        {
-            get => m_RefreshRate;
-            set => m_RefreshRate = value;
-        }
-
-        public override string ToString() => $"{m_Width} x {m_Height} @ {m_RefreshRate}Hz";
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
     /// <summary>A 1920x1080 screen, origin bottom left; SetResolution changes it.</summary>
     public static class Screen
     {
-        private static FullScreenMode mode = FullScreenMode.FullScreenWindow;
-
         public static int width { get; internal set; } = 1920;
 
         public static int height { get; internal set; } = 1080;
@@ -90,16 +72,13 @@ namespace UnityEngine
             new Resolution { width = 2560, height = 1440, refreshRate = 60 }
         };
 
-        public static FullScreenMode fullScreenMode
-        {
-            get => mode;
-        }
+        public static FullScreenMode fullScreenMode { get; private set; } = FullScreenMode.FullScreenWindow;
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
             Screen.width = width;
             Screen.height = height;
-            mode = fullscreenMode;
+            fullScreenMode = fullscreenMode;
         }
     }
 }

@@ -8,9 +8,6 @@ namespace UnityEngine
     {
         private static readonly List<Camera> all = new List<Camera>();
 
-        [SerializeField] private bool m_Orthographic = true;
-        [SerializeField] private float m_OrthographicSize = 5f;
-
         public Camera()
         {
             all.Add(this);
@@ -33,20 +30,12 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic
-        {
-            get => m_Orthographic;
-            set => m_Orthographic = value;
-        }
+        public bool orthographic { get; set; } = true;
 
-        public float orthographicSize
-        {
-            get => m_OrthographicSize;
-            set => m_OrthographicSize = value;
-        }
+        public float orthographicSize { get; set; } = 5f;
 
         /// <summary>World units per screen pixel.</summary>
-        private float UnitsPerPixel => m_OrthographicSize / (Screen.height / 2f);
+        private float UnitsPerPixel => orthographicSize / (Screen.height / 2f);
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {

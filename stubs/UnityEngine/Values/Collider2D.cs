@@ -6,21 +6,18 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        [SerializeField] private Vector2 m_Offset;
-
         /// <summary>The box's size in local units.</summary>
         internal virtual Vector2 LocalSize => Vector2.one;
 
-        /// <summary>The world box: the object's position plus offset, the size scaled by its lossy scale.</summary>
+        /// <summary>The world box: on the object's position, the size scaled by its lossy scale.</summary>
         public Bounds bounds
         {
             get
             {
                 Transform t = transform;
                 Vector3 scale = t.lossyScale;
-                Vector3 center = t.position + new Vector3(m_Offset.x * scale.x, m_Offset.y * scale.y, 0f);
                 Vector2 size = LocalSize;
-                return new Bounds(center, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0f));
+                return new Bounds(t.position, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0f));
             }
         }
 
@@ -34,14 +31,8 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        [SerializeField] private Vector2 m_Size = Vector2.one;
+        public Vector2 size { get; set; } = Vector2.one;
 
-        public Vector2 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
-        internal override Vector2 LocalSize => m_Size;
+        internal override Vector2 LocalSize => size;
     }
 }

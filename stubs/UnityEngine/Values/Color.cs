@@ -35,14 +35,18 @@ namespace UnityEngine
 
         public static Color LerpUnclamped(Color a, Color b, float t)
             => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        public static bool operator ==(Color lhs, Color rhs) => (Vector4)lhs == (Vector4)rhs;
-        public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
+        /// <summary>Approximately equal, as Unity compares colours (as 4-vectors).</summary>
+        public static bool operator ==(Color lhs, Color rhs)
+        {
+            float dr = lhs.r - rhs.r, dg = lhs.g - rhs.g, db = lhs.b - rhs.b, da = lhs.a - rhs.a;
+            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
+        }
 
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
+        public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
 
         public bool Equals(Color other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color c && Equals(c);
-        public override int GetHashCode() => ((Vector4)this).GetHashCode();
+        public override int GetHashCode() => r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
 
         public override string ToString()
         {

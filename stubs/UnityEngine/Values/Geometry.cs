@@ -35,43 +35,28 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds : IEquatable<Bounds>
     {
-        private Vector3 m_Center;
-        private Vector3 m_Extents;
-
         public Bounds(Vector3 center, Vector3 size)
         {
-            m_Center = center;
-            m_Extents = size * 0.5f;
+            this.center = center;
+            extents = size * 0.5f;
         }
 
-        public Vector3 center
-        {
-            get => m_Center;
-        }
+        public Vector3 center { get; }
 
-        public Vector3 extents
-        {
-            get => m_Extents;
-        }
+        public Vector3 extents { get; }
 
-        public Vector3 min
-        {
-            get => m_Center - m_Extents;
-        }
+        public Vector3 min => center - extents;
 
-        public Vector3 max
-        {
-            get => m_Center + m_Extents;
-        }
+        public Vector3 max => center + extents;
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
         public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 
-        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+        public bool Equals(Bounds other) => center.Equals(other.center) && extents.Equals(other.extents);
         public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
+        public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
 
-        public override string ToString() => $"Center: {m_Center}, Extents: {m_Extents}";
+        public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
     [Serializable]
@@ -86,36 +71,18 @@ namespace UnityEngine
             m_Size = new Vector3Int(sizeX, sizeY, sizeZ);
         }
 
-        public int xMin
-        {
-            get => Math.Min(m_Position.x, m_Position.x + m_Size.x);
-        }
+        public int xMin => Math.Min(m_Position.x, m_Position.x + m_Size.x);
 
-        public int yMin
-        {
-            get => Math.Min(m_Position.y, m_Position.y + m_Size.y);
-        }
+        public int yMin => Math.Min(m_Position.y, m_Position.y + m_Size.y);
 
-        public int zMin
-        {
-            get => Math.Min(m_Position.z, m_Position.z + m_Size.z);
-        }
+        public int zMin => Math.Min(m_Position.z, m_Position.z + m_Size.z);
 
         /// <summary>Exclusive, as in Unity: position + size.</summary>
-        public int xMax
-        {
-            get => Math.Max(m_Position.x, m_Position.x + m_Size.x);
-        }
+        public int xMax => Math.Max(m_Position.x, m_Position.x + m_Size.x);
 
-        public int yMax
-        {
-            get => Math.Max(m_Position.y, m_Position.y + m_Size.y);
-        }
+        public int yMax => Math.Max(m_Position.y, m_Position.y + m_Size.y);
 
-        public int zMax
-        {
-            get => Math.Max(m_Position.z, m_Position.z + m_Size.z);
-        }
+        public int zMax => Math.Max(m_Position.z, m_Position.z + m_Size.z);
 
         /// <summary>Every cell inside, x fastest, then y, then z (as Unity's PositionEnumerator).</summary>
         public IEnumerable<Vector3Int> allPositionsWithin

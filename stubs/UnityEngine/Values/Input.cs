@@ -12,11 +12,10 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> releaseNextFrame = new HashSet<KeyCode>();
-        private static Vector3 mouse;
         private static Vector2 mouseDelta;
         private static float scroll;
 
-        public static Vector3 mousePosition => mouse;
+        public static Vector3 mousePosition { get; private set; }
 
         public static bool anyKeyDown => down.Count > 0;
 
@@ -52,8 +51,8 @@ namespace UnityEngine
         /// <summary>Puts the mouse at a screen position (pixels, origin bottom left).</summary>
         internal static void SetMousePosition(Vector3 position)
         {
-            mouseDelta += new Vector2(position.x - mouse.x, position.y - mouse.y);
-            mouse = position;
+            mouseDelta += new Vector2(position.x - mousePosition.x, position.y - mousePosition.y);
+            mousePosition = position;
         }
 
         /// <summary>The key goes down this frame and stays held until ReleaseKey.</summary>
@@ -109,7 +108,7 @@ namespace UnityEngine
             releaseNextFrame.Clear();
             scroll = 0f;
             mouseDelta = Vector2.zero;
-            mouse = Vector3.zero;
+            mousePosition = Vector3.zero;
         }
     }
 

@@ -48,60 +48,25 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private Material m_Material;
-        [SerializeField] private int m_SortingOrder;
-        [SerializeField] private string m_SortingLayerName = "Default";
+        public bool enabled { get; } = true;
 
-        public bool enabled
-        {
-            get => m_Enabled;
-        }
+        public Material material { get; set; }
 
-        public Material material
-        {
-            get => m_Material;
-            set => m_Material = value;
-        }
+        public int sortingOrder { get; set; }
 
-        public int sortingOrder
-        {
-            get => m_SortingOrder;
-            set => m_SortingOrder = value;
-        }
-
-        public string sortingLayerName
-        {
-            get => m_SortingLayerName;
-            set => m_SortingLayerName = value;
-        }
+        public string sortingLayerName { get; set; } = "Default";
     }
 
     public class SpriteRenderer : Renderer
     {
-        [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Color m_Color = Color.white;
+        public Sprite sprite { get; set; }
 
-        public Sprite sprite
-        {
-            get => m_Sprite;
-            set => m_Sprite = value;
-        }
-
-        public Color color
-        {
-            get => m_Color;
-            set => m_Color = value;
-        }
+        public Color color { get; set; } = Color.white;
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] private List<Vector3> m_Positions = new List<Vector3>();
-        [SerializeField] private float m_StartWidth = 1f;
-        [SerializeField] private float m_EndWidth = 1f;
-        [SerializeField] private Color m_StartColor = Color.white;
-        [SerializeField] private Color m_EndColor = Color.white;
 
         public int positionCount
         {
@@ -120,28 +85,12 @@ namespace UnityEngine
             for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
         }
 
-        public float startWidth
-        {
-            get => m_StartWidth;
-            set => m_StartWidth = value;
-        }
+        public float startWidth { get; set; } = 1f;
 
-        public float endWidth
-        {
-            get => m_EndWidth;
-            set => m_EndWidth = value;
-        }
+        public float endWidth { get; set; } = 1f;
 
-        public Color startColor
-        {
-            get => m_StartColor;
-            set => m_StartColor = value;
-        }
+        public Color startColor { get; set; } = Color.white;
 
-        public Color endColor
-        {
-            get => m_EndColor;
-            set => m_EndColor = value;
-        }
+        public Color endColor { get; set; } = Color.white;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Vector2, Vector3 and Vector4 (Unity engine, not rebuilt).
+// Stand-in for UnityEngine.Vector2 and Vector3 (Unity engine, not rebuilt).
 using System;
 using System.Globalization;
 
@@ -83,40 +83,6 @@ namespace UnityEngine
         {
             var c = CultureInfo.InvariantCulture;
             return $"({x.ToString(format, c)}, {y.ToString(format, c)}, {z.ToString(format, c)})";
-        }
-    }
-
-    [Serializable]
-    public struct Vector4 : IEquatable<Vector4>
-    {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public float sqrMagnitude => x * x + y * y + z * z + w * w;
-
-        public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-        public static bool operator ==(Vector4 a, Vector4 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-        public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
-
-        public bool Equals(Vector4 other) => x == other.x && y == other.y && z == other.z && w == other.w;
-        public override bool Equals(object other) => other is Vector4 v && Equals(v);
-        public override int GetHashCode()
-            => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-
-        public override string ToString()
-        {
-            var c = CultureInfo.InvariantCulture;
-            return $"({x.ToString("F2", c)}, {y.ToString("F2", c)}, {z.ToString("F2", c)}, {w.ToString("F2", c)})";
         }
     }
 }
