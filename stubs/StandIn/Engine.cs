@@ -17,6 +17,7 @@ namespace UnityStandIn
         private static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
         private static readonly HashSet<Behaviour> started = new HashSet<Behaviour>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
         private static bool loading;
         private static bool loadRequested;
 
@@ -86,8 +87,13 @@ namespace UnityStandIn
 
         private static int Order(Component c)
         {
-            var attr = (DefaultExecutionOrder)Attribute.GetCustomAttribute(c.GetType(), typeof(DefaultExecutionOrder), true);
-            return attr?.order ?? 0;
+            var type = c.GetType();
+            if (!orders.TryGetValue(type, out int order))
+            {
+                var attr = (DefaultExecutionOrder)Attribute.GetCustomAttribute(type, typeof(DefaultExecutionOrder), true);
+                orders[type] = order = attr?.order ?? 0;
+            }
+            return order;
         }
 
         /// <summary>Awake then OnEnable, in execution order, for components that became active.</summary>
