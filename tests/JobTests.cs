@@ -325,8 +325,19 @@ public class FreezeTests
         run.Do("rclick Card - well");
         Assert.Equal(new[] { idle, idle, idle, idle }, States());
 
+        // A frozen card that is played leaves its freeze: its slot is redrawn at the next turn
+        run.Do("rclick Card - sawmill");
+        TurnRuleSteps.PlayCard(run, 1);
+        run.Do("key Space", "wait 6");
+        TurnRuleSteps.PlayCard(run, 2);
+        run.Do("key Space", "wait 6", "click DecreeChoice", "click DecreeOkButton", "wait 6");
+        Assert.Equal(new[] { idle, idle, idle, idle }, States());
+        Assert.DoesNotContain(CarouselManager.Instance.carouselCards, c => c.isOffscreen);
+        run.Do("rclick Card - well");
+        Assert.Equal(new[] { frozen, idle, idle, idle }, States());
+
         Assert.True(ArtifactManager.Instance.TryAddArtifactById(ArtifactId.FreeRerollNoFreeze));
-        var screen = run.Do("rclick Card - sawmill", "screen");
+        var screen = run.Do("rclick Card - tavern", "screen");
         Assert.Contains("A decree forbids freezing cards.", screen);
         Assert.Equal(new[] { idle, idle, idle, idle }, States());
         run.AssertNoErrors();

@@ -87,6 +87,7 @@ public class MapClickHandler : MonoBehaviour
             // This turn's card: it leaves the carousel until the next turn's reroll
             TurnManager.Instance.BuildingConstructedThisTurn = true;
             TurnManager.Instance.SetEndTurnButtonActive(true);
+            card.Unfreeze();
             card.PlayFromCarousel();
         }
         else
