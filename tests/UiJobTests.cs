@@ -215,12 +215,13 @@ public class OptionsJobTests
             var s = run.Do("click OptionsButton", "screen");
             Assert.Contains("MasterVolumeSlider [slider 0.25]", s);
             Assert.DoesNotContain("ResolutionDropdown", s);                 // audio tab only
-            run.Do("set MasterVolume 0.8", "click VideoTab", "set ResolutionDropdown 0", "set WindowModeDropdown 1",
-                "click GameplayTab", "set GoldAnimation 2");
+            run.Do("set MasterVolume 0.8", "click VideoTab", "set ResolutionDropdown 1600 x 900", "set WindowModeDropdown Windowed");
+            Assert.False(PlayerPrefs.HasKey("ResolutionIndex") || PlayerPrefs.HasKey("WindowMode"));   // saved on Apply only
+            run.Do("click VideoApplyButton", "click GameplayTab", "set GoldAnimation 2");
             s = run.Screen();
             Assert.DoesNotContain("MasterVolumeSlider", s);
             Assert.Contains("GoldAnimationSpeedSlider [slider 2]", s);
-            Assert.Equal(1280, UnityEngine.Screen.width);
+            Assert.Equal(1600, UnityEngine.Screen.width);
             Assert.Equal(FullScreenMode.Windowed, UnityEngine.Screen.fullScreenMode);
             Assert.Equal(2f, PlayerPrefs.GetFloat("GoldGainAnimationSpeed"));
             s = run.Do("click OptionsClose", "screen");
@@ -232,8 +233,9 @@ public class OptionsJobTests
             Assert.Equal(20f * Mathf.Log10(0.8f), db, 3);
             Assert.Contains("MasterVolumeSlider [slider 0.8]", run.Do("click OptionsButton", "screen"));
             s = run.Do("click VideoTab", "screen");
-            Assert.Contains("ResolutionDropdown [dropdown 0] \"1280 x 720\"", s);
+            Assert.Contains("ResolutionDropdown [dropdown 2] \"1600 x 900\"", s);
             Assert.Contains("WindowModeDropdown [dropdown 1] \"Windowed\"", s);
+            Assert.Equal(1, PlayerPrefs.GetInt("WindowMode"));
             Assert.Contains("GoldAnimationSpeedSlider [slider 2]", run.Do("click GameplayTab", "screen"));
             run.AssertNoErrors();
         }
