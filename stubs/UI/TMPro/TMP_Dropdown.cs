@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -20,11 +19,6 @@ namespace TMPro
             public string text { get; }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
         private TMP_Text m_CaptionText;
 
         private int m_Value;
@@ -38,12 +32,10 @@ namespace TMPro
 
         public List<OptionData> options { get; } = new List<OptionData>();
 
-        public DropdownEvent onValueChanged { get; } = new DropdownEvent();
-
         public int value
         {
             get { return m_Value; }
-            set { SetValue(value, true); }
+            set { SetValue(value); }
         }
 
         public void RefreshShownValue()
@@ -71,8 +63,8 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        /// <summary>Ignored without options or when unchanged; clamped to the options; fires onValueChanged.</summary>
-        private void SetValue(int input, bool sendCallback)
+        /// <summary>Ignored without options or when unchanged; clamped to the options.</summary>
+        private void SetValue(int input)
         {
             if (input == m_Value || options.Count == 0)
             {
@@ -80,10 +72,6 @@ namespace TMPro
             }
             m_Value = Mathf.Clamp(input, 0, options.Count - 1);
             RefreshShownValue();
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(m_Value);
-            }
         }
     }
 }
