@@ -100,7 +100,10 @@ public class CardOfferPicker : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            pattern.Add(PickTierFromWeights());
+            CardOfferTier tier = PickTierFromWeights();
+            if (tier == CardOfferTier.Good && pattern.Count(t => t == CardOfferTier.Good) >= maxGoodPerOffer)
+                tier = CardOfferTier.Playable;
+            pattern.Add(tier);
         }
         return pattern;
     }
@@ -208,7 +211,7 @@ public class CardOfferPicker : MonoBehaviour
             used.Add(extra);
         }
 
-        if (shuffleOfferSlots && selectedCards.Count > 1)
+        if ((shuffleSlotsOverride ?? shuffleOfferSlots) && selectedCards.Count > 1)
             ShuffleInPlace(selectedCards);
 
         BuildReportWithOffer(tiers, all, selectedCards);

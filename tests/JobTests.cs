@@ -224,6 +224,23 @@ public class ChainTests
         Assert.False(JobSteps.Node(0, 1).buildingGameObject.GetComponent<HouseBuilding>().HasActiveProviders());
         run.AssertNoErrors();
     }
+
+    [Fact]
+    public void AChainAnimationReplayedMidwayLeavesSizeAndColourAsTheyWere()
+    {
+        var run = GameRun.Start().ToFirstTurn();
+        Build("fishery", 0, 2);
+        Build("house", 0, 1);               // the chain plays: the fishery, then the house
+        var sprite = JobSteps.Node(0, 1).buildingGameObject.GetComponent<HouseBuilding>().spriteRenderer;
+        var scale = sprite.transform.localScale;
+        var colour = sprite.color;
+        run.Do("wait 0.5");                 // a second later: the house mid-punch and mid-flash
+        Build("well", 0, 0);                // a second branch replays the house
+        run.Do("wait 5");
+        Assert.Equal(scale, sprite.transform.localScale);
+        Assert.Equal(colour, sprite.color);
+        run.AssertNoErrors();
+    }
 }
 
 public class EndTurnTests

@@ -233,7 +233,7 @@ public class ActionCostRuleTests
         string screen = run.Screen();
         Assert.Contains("MoveTileButton [button] \"Move tile\"\n  9. ManaCost \"0\"", screen.Replace("\r", ""));
         Assert.Matches("RerollTileButton \\[button, disabled.*\n.*ManaCost \"--\"", screen.Replace("\r", ""));
-        Assert.Equal(5, am.GetEffectiveCost(ActionId.EmpowerTileOnly));
+        Assert.Equal(0, am.GetEffectiveCost(ActionId.EmpowerTileOnly));   // a discount floors at 0
         Assert.Equal(18, am.GetEffectiveCost(ActionId.RedrawCarousel));
         Assert.Equal(0, am.GetEffectiveCost(ActionId.MoveTile));
 

@@ -178,6 +178,12 @@ public class CalendarJobTests
         s = run.Do("key Space", "screen");                                 // shown again at the next turn
         Assert.Equal(8, Regex.Matches(s, @"CalendarIcon\(Clone\)").Count);
         Assert.Equal(1, Outlined());
+        run.Do("wait 2");
+        CalendarUI.Instance.GetComponent<CalendarAutoFade>().ShowAtTurnStart();    // as a turn starts, in play
+        s = run.Do("hover CalendarIcon", "wait 3", "screen");
+        Assert.Equal(8, Regex.Matches(s, @"CalendarIcon\(Clone\)").Count);    // hovered: it stays shown
+        s = run.Do("hover OptionsButton", "wait 1", "screen");
+        Assert.DoesNotContain("CalendarIcon", s);
         run.AssertNoErrors();
     }
 

@@ -219,7 +219,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         mainNode.SetActive(false);
         neighborNode.SetActive(false);
         SetIdleBorderColor();
-
+        RefreshShortcutText();
 
         switch (state)
         {
@@ -437,7 +437,7 @@ public class CardUI : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler,
         if (state != VisualState.FaceUp)
             return;
 
-        cardImage.color = Constants.COLOR_RESOURCE_BUILDING;
+        cardImage.color = Card.GetBackgroundColor();
         Card.cardState = CardBase.CardState.idle;
         ResetYPosition();
     }

@@ -33,6 +33,8 @@ namespace DG.Tweening
 
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween => Set(t, x => x.onKill = action);
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween => Set(t, x => x.target = target);
+
         /// <summary>Changes a setting of a live tween; answers the tween, for chaining.</summary>
         private static T Set<T>(T t, Action<T> change) where T : Tween
         {

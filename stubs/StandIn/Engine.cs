@@ -212,6 +212,7 @@ namespace UnityStandIn
             coroutines.Clear();
             pendingDestroy.Clear();
             started.Clear();
+            Time.levelLoadTime = Time.time;
             loading = true;
             try
             {

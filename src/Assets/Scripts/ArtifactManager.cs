@@ -158,7 +158,7 @@ public class ArtifactManager : MonoBehaviour
 
         for (int i = 0; i < candidates.Count; i++)
         {
-            int j = GameRng.Next(candidates.Count);
+            int j = GameRng.Next(i, candidates.Count);
             (candidates[i], candidates[j]) = (candidates[j], candidates[i]);
         }
 

@@ -433,6 +433,6 @@ public class ArtifactRuntimeManager : MonoBehaviour
         randomArtifactPicksRemaining--;
     }
 
-    [Header("Bonus nombrer d'artefacts proposé")]
+    [field: Header("Bonus nombrer d'artefacts proposé")]
     public int BonusArtifactChoicesRemaining { get; set; } = 0;
 }

@@ -334,15 +334,19 @@ public class TutorialFlowManager : MonoBehaviour {
 
     IEnumerator WaitArtifactChosen() {
         bool chosen = false;
-        ArtifactChoiceManager.Instance.OnArtifactChosen += () => chosen = true;
+        System.Action handler = () => chosen = true;
+        ArtifactChoiceManager.Instance.OnArtifactChosen += handler;
         yield return new WaitUntil(() => chosen);
+        ArtifactChoiceManager.Instance.OnArtifactChosen -= handler;
     }
     IEnumerator WaitBuildingRerouted(string buildingName) {
         var building = FindResourceBuilding(buildingName);
         if (building == null) yield break;
         bool cycled = false;
-        building.OnConsumerCycled += () => cycled = true;
+        System.Action handler = () => cycled = true;
+        building.OnConsumerCycled += handler;
         yield return new WaitUntil(() => cycled);
+        building.OnConsumerCycled -= handler;
     }
 
     ResourceBuilding FindResourceBuilding(string buildingName) {

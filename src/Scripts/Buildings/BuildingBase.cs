@@ -44,10 +44,15 @@ public abstract class BuildingBase : MonoBehaviour
     
     public virtual void RemoveFromTile()
     {
+        TileNode savedTile = tileNode;
+
         ResetInboundConnexion();
         if (tileNode != null && tileNode.buildingGameObject == gameObject)
             tileNode.buildingGameObject = null;
         tileNode = null;
+
+        if (savedTile != null)
+            RefreshBoundConnectionsAround(savedTile);  // neighbours update
     }
     
     public void MoveToTile(TileNode newTile)

@@ -238,7 +238,7 @@ public class ArtifactChoiceManager : MonoBehaviour
             ui.SetUp(art);
             ui.destroyArtifact = true; // géré par ton script ArtifactChoice
                                        // Analytics : artifact offert (à supprimer)
-            GameAnalyticsManager.Instance.TrackArtifactOffered(art.id.ToString(), "reward");
+            GameAnalyticsManager.Instance.TrackArtifactOffered(art.id.ToString(), "delete");
         }
     }
 

@@ -264,6 +264,7 @@ public class ChainActivationAnimator : MonoBehaviour
         if (sr == null) return;
 
         Transform visual = sr.transform;
+        sr.DOKill(true);
         Color baseColor = sr.color;
 
         // Local copies so the closure captures per-instance values
@@ -275,12 +276,12 @@ public class ChainActivationAnimator : MonoBehaviour
 
         DOVirtual.DelayedCall(delay, () =>
         {
-            visual.DOKill();
+            visual.DOKill(true);
             sr.DOKill();
 
             visual.DOPunchScale(Vector3.one * punch, punchDur, vibrato: 5, elasticity: 0.5f);
 
-            Sequence seq = DOTween.Sequence();
+            Sequence seq = DOTween.Sequence().SetTarget(sr);
             seq.Append(sr.DOColor(flash, flashIn).SetEase(Ease.OutSine));
             seq.Append(sr.DOColor(baseColor, flashOut).SetEase(Ease.InSine));
         });
@@ -304,7 +305,7 @@ public class ChainActivationAnimator : MonoBehaviour
             DOVirtual.DelayedCall(delay, () =>
             {
                 Transform t = connectionGO.transform;
-                t.DOKill();
+                t.DOKill(true);
                 t.DOPunchScale(Vector3.one * connectionPunchScale, connectionPunchDuration, vibrato: 4, elasticity: 0.4f);
             });
         }

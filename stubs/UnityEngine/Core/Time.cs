@@ -13,6 +13,10 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup => time;
 
+        internal static float levelLoadTime;
+
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+
         public static int frameCount { get; internal set; }
     }
 }

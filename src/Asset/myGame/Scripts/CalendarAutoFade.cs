@@ -44,6 +44,8 @@ public class CalendarAutoFade : MonoBehaviour,
     public void OnPointerEnter(PointerEventData eventData)
     {
         if (!CanReveal()) return;
+        if (fadeRoutine != null)
+            StopCoroutine(fadeRoutine);
         ShowImmediate();
     }
 

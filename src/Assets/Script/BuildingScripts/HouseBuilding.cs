@@ -54,7 +54,7 @@ public class HouseBuilding : BuildingBase
         Transform t = spriteRenderer.transform;
 
         // Safety : évite les chevauchements
-        t.DOKill();
+        t.DOKill(true);
         spriteRenderer.DOKill();
 
         // Set base rot à 0 pour ne pas accumuler
@@ -62,7 +62,7 @@ public class HouseBuilding : BuildingBase
 
         Vector3 baseScale = t.localScale;
 
-        Sequence seq = DOTween.Sequence();
+        Sequence seq = DOTween.Sequence().SetTarget(t);
 
         // 1) Scale pop
         seq.Append(t.DOScale(baseScale * popScale, popUpDuration).SetEase(popUpEase));
@@ -100,7 +100,7 @@ public class HouseBuilding : BuildingBase
         int baseIncome = Mathf.RoundToInt(ctx.baseHouseIncome);
         result.baseIncome = baseIncome;
 
-        if (baseIncome >= GameManager.Instance.baseIncome) result.usedArtifacts.Add(ArtifactId.HouseBaseIncome);
+        if (baseIncome > GameManager.Instance.baseIncome) result.usedArtifacts.Add(ArtifactId.HouseBaseIncome);
 
         result.resourceLevel1Multiplier = ctx.resourceLevel1Multiplier;
         result.resourceLevel2Multiplier = ctx.resourceLevel2Multiplier;

@@ -100,7 +100,7 @@ public class ArtifactData : ScriptableObject
     public ArtifactTrigger  trigger;
     public bool forbidFirstPick = false;
     
-    [Header("Effect from factory")]
+    // Effect from factory
     public IArtifactEffect Effect => ArtifactEffectFactory.Get(id);
 
     

@@ -12,15 +12,15 @@ public class SettingsLoader : MonoBehaviour
 
     void LoadVolumes()
     {
-        ApplySavedVolume("Master");
-        ApplySavedVolume("Music");
-        ApplySavedVolume("UI");
-        ApplySavedVolume("SFX");
+        ApplySavedVolume("Master", 0.25f);
+        ApplySavedVolume("Music", 0.7f);
+        ApplySavedVolume("UI", 0.25f);
+        ApplySavedVolume("SFX", 0.4f);
     }
 
-    void ApplySavedVolume(string param)
+    void ApplySavedVolume(string param, float defaultValue)
     {
-        float value = Mathf.Log10(Mathf.Clamp(PlayerPrefs.GetFloat(param, 0.5f), 0.001f, 1f)) * 20;
+        float value = Mathf.Log10(Mathf.Clamp(PlayerPrefs.GetFloat(param, defaultValue), 0.001f, 1f)) * 20;
         audioMixer.SetFloat(param, value);
     }
 }

@@ -22,6 +22,7 @@ public class DialogBox : MonoBehaviour
     [SerializeField] private TMP_InputField inputField;
 
     private bool _clicked;
+    private string _defaultOkLabel;
     public bool SecondButtonClicked { get; private set; }
     public string InputValue { get; private set; }
 
@@ -35,6 +36,8 @@ public class DialogBox : MonoBehaviour
         Instance = this;
 
         panel.SetActive(false);
+        if (okButtonText != null)
+            _defaultOkLabel = okButtonText.text;
         okButton.onClick.AddListener(OnOkClicked);
         if (secondButton != null)
             secondButton.onClick.AddListener(OnSecondClicked);
@@ -60,8 +63,8 @@ public class DialogBox : MonoBehaviour
         titleText.text = title;
         bodyText.text = body;
 
-        if (okButtonText != null && !string.IsNullOrEmpty(okButtonLabel))
-            okButtonText.text = okButtonLabel;
+        if (okButtonText != null)
+            okButtonText.text = string.IsNullOrEmpty(okButtonLabel) ? _defaultOkLabel : okButtonLabel;
 
         if (icon != null)
         {

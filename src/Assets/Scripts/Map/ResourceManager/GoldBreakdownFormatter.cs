@@ -9,7 +9,7 @@ public static class GoldBreakdownFormatter
         StringBuilder sb = new StringBuilder();
 
         // --- Header
-        sb.AppendLine($"<b><size=125%>{LocalizationSettings.StringDatabase.GetLocalizedString("gold_breakdown", "gold_breakdown_base_income")}</size></b>");
+        sb.AppendLine($"<b><size=125%>{LocalizationSettings.StringDatabase.GetLocalizedString("gold_breakdown", "gold_breakdown_title")}</size></b>");
         sb.AppendLine("------------");
         
 

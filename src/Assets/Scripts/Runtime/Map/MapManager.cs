@@ -1049,6 +1049,7 @@ public class MapManager : MonoBehaviour
     {
         if (_hexBorders.TryGetValue(cell, out var go))
         {
+            UnityEngine.Object.Destroy(go.GetComponent<LineRenderer>().material);
             UnityEngine.Object.Destroy(go);
             _hexBorders.Remove(cell);
         }

@@ -125,7 +125,7 @@ public class ActionManager : MonoBehaviour
         float costMultiplier = GameManager.Instance != null ? GameManager.Instance.actionManaMultiplier : 1f;
         c = Mathf.CeilToInt(c * costMultiplier);
 
-        return Mathf.Max(5, c);
+        return Mathf.Max(0, c);
     }
     
     private void Update()

@@ -58,7 +58,7 @@ public class EndYearPanelManager : MonoBehaviour
         chainMaxValueText.text = r.ChainFactor.ToString("0.###");
         yearScoreValueText.text = r.YearScore.ToString();
         totalScoreValueText.text = $"{ScoreManager.Instance.actualScore}";
-        float t = Time.time;
+        float t = Time.timeSinceLevelLoad;
         int h = Mathf.FloorToInt(t / 3600);
         int m = Mathf.FloorToInt((t % 3600) / 60);
         int s = Mathf.FloorToInt(t % 60);

@@ -48,10 +48,10 @@ public class TextTutorial : MonoBehaviour
             arrowDown.gameObject.SetActive(arrow == TutorialArrow.Down);
         if (arrow == TutorialArrow.None)
         {
-            arrowTop.gameObject.SetActive(true);
-            arrowLeft.gameObject.SetActive(true);
-            arrowRight.gameObject.SetActive(true);
-            arrowDown.gameObject.SetActive(true);
+            if (arrowTop != null) arrowTop.gameObject.SetActive(false);
+            if (arrowLeft != null) arrowLeft.gameObject.SetActive(false);
+            if (arrowRight != null) arrowRight.gameObject.SetActive(false);
+            if (arrowDown != null) arrowDown.gameObject.SetActive(false);
         }
     }
 }
