@@ -12,10 +12,29 @@ namespace UnityStandIn
     {
         private static GameObject s_Entered;
 
-        /// <summary>Active in hierarchy, and no enabled CanvasGroup on it or above it stops raycasts.</summary>
+        /// <summary>Active in hierarchy, no enabled CanvasGroup on it or above it stops raycasts, and the pointer
+        /// is processed: an enabled input module on the EventSystem, a GraphicRaycaster on the object's canvas.</summary>
         public static bool CanReceivePointer(GameObject target)
         {
-            return target != null && target.activeInHierarchy && CanvasGroup.AllAllow(target, g => g.blocksRaycasts);
+            return target != null && target.activeInHierarchy && CanvasGroup.AllAllow(target, g => g.blocksRaycasts)
+                && IsOn(EventSystem.current != null ? EventSystem.current.GetComponent<StandaloneInputModule>() : null)
+                && IsOn(CanvasOf(target)?.GetComponent<GraphicRaycaster>());
+        }
+
+        private static bool IsOn(Behaviour b) => b != null && b.isActiveAndEnabled;
+
+        /// <summary>The nearest Canvas on the object or above it.</summary>
+        private static Canvas CanvasOf(GameObject target)
+        {
+            for (var t = target.transform; t != null; t = t.parent)
+            {
+                var canvas = t.GetComponent<Canvas>();
+                if (canvas != null)
+                {
+                    return canvas;
+                }
+            }
+            return null;
         }
 
         /// <summary>Moves the pointer onto a UI object (null: off the UI, e.g. onto the map): exit and enter events.</summary>
