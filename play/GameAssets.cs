@@ -245,7 +245,7 @@ public static class GameAssets
     {
         var list = new List<ArtifactData>();
 
-        void Add(ArtifactId id, float value, float value2 = 0f, float maxValue = 0f, bool flag = false, bool notFirst = false)
+        void Add(ArtifactId id, float value, float value2 = 0f, float maxValue = 0f, bool booleanValue = false, bool notFirst = false)
         {
             var a = ScriptableObject.CreateInstance<ArtifactData>();
             a.name = id.ToString();
@@ -257,7 +257,7 @@ public static class GameAssets
             a.value = value;
             a.value2 = value2;
             a.maxValue = maxValue;
-            a.booleanValue = flag;
+            a.booleanValue = booleanValue;
             a.forbidFirstPick = notFirst;
             list.Add(a);
         }
@@ -290,18 +290,18 @@ public static class GameAssets
 
         // Actions and cards
         Add(ArtifactId.SameActionBonus, 5f, 5f);                 // same action -5 mana, another +5
-        Add(ArtifactId.YearlyRandomFreeActionWithRandomBlockedAction, 1f, flag: true);
-        Add(ArtifactId.FreeRerollNoFreeze, 1f, flag: true);
+        Add(ArtifactId.YearlyRandomFreeActionWithRandomBlockedAction, 1f, booleanValue: true);
+        Add(ArtifactId.FreeRerollNoFreeze, 1f, booleanValue: true);
 
         // Map and exploration
-        Add(ArtifactId.GameplayCursedActAsEmpower, 1f, flag: true);
-        Add(ArtifactId.IgnorePlacementRules, 1f, flag: true);    // one neighbour cursed per rule broken
+        Add(ArtifactId.GameplayCursedActAsEmpower, 1f, booleanValue: true);
+        Add(ArtifactId.IgnorePlacementRules, 1f, booleanValue: true);    // one neighbour cursed per rule broken
         Add(ArtifactId.ExplorationDoubleRevealButCursed, 6f, 4f); // 6 more tiles revealed, every 4th cursed
 
         // Taxes
         Add(ArtifactId.TaxGlobalReduction, 0.1f);                // -10%
         Add(ArtifactId.TaxReducingByExploration, 0.02f, maxValue: 0.2f); // -2% per 10 tiles, up to -20%
-        Add(ArtifactId.TaxDelay, 1f, flag: true, notFirst: true);
+        Add(ArtifactId.TaxDelay, 1f, booleanValue: true, notFirst: true);
 
         // Gains and one-shots
         Add(ArtifactId.GainHouseImmediateGoldLoss, 1f, notFirst: true);

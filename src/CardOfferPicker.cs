@@ -449,8 +449,7 @@ public class CardOfferPicker : MonoBehaviour
 
             if (candidateOutputs && otherInputs)
             {
-                bool match = HasResourceMatch(candidate.outputResources, otherData.inputResources);
-                if (match)
+                if (HasResourceMatch(candidate.outputResources, otherData.inputResources))
                 {
                     int maxProducerSlots = GetMaxProducerSlotsForTileState(placedNode.state);
                     if (maxProducerSlots > 0)
@@ -460,8 +459,7 @@ public class CardOfferPicker : MonoBehaviour
 
             if (otherOutputs && candidateInputs)
             {
-                bool match = HasResourceMatch(otherData.outputResources, candidate.inputResources);
-                if (match)
+                if (HasResourceMatch(otherData.outputResources, candidate.inputResources))
                 {
                     int maxProducerSlots = GetMaxProducerSlotsFromExistingBuilding(other, n);
                     int usedProducerSlots = GetUsedProducerSlotsFromExistingBuilding(other);

@@ -146,9 +146,9 @@ public class TutorialFlowManager : MonoBehaviour {
 
     IEnumerator Turn2Steps() {
         LockActions();
-        var turn2Cards = CarouselManager.Instance.carouselCards;
-        if (turn2MustPickIndex >= 0 && turn2MustPickIndex < turn2Cards.Count && turn2Cards[turn2MustPickIndex] != null) {
-            var smokehouseCard = turn2Cards[turn2MustPickIndex].GetComponent<CardUI>();
+        var cards = CarouselManager.Instance.carouselCards;
+        if (turn2MustPickIndex >= 0 && turn2MustPickIndex < cards.Count && cards[turn2MustPickIndex] != null) {
+            var smokehouseCard = cards[turn2MustPickIndex].GetComponent<CardUI>();
             if (smokehouseCard != null) smokehouseCard.OnCardHovered += OnSmokehouseCardHovered;
         }
         var buildSmokehouseText = AddText(L("tutorial.turn2.build_smokehouse"), new Vector3(-1.98f, -1.84f), TutorialArrow.Down);

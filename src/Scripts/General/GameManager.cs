@@ -187,8 +187,8 @@ public class GameManager : MonoBehaviour
 
     public IEnumerator DisplayMainText(string text, Color color, float duration)
     {
-        GameObject obj = Instantiate(prefabMainText, CanvasManager.Instance.MainCanvas.transform);
-        yield return StartCoroutine(obj.GetComponent<MainText>().Display(text, duration, color));
+        GameObject mainTextObject = Instantiate(prefabMainText, CanvasManager.Instance.MainCanvas.transform);
+        yield return StartCoroutine(mainTextObject.GetComponent<MainText>().Display(text, duration, color));
     }
 
     public void SaveNow()

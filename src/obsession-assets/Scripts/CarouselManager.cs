@@ -51,14 +51,14 @@ public class CarouselManager : MonoBehaviour
 
     public IEnumerator DrawHouseWithWaitingTime()
     {
-        var h = TurnManager.Instance.houseCard;
-        if (h == null)
+        var houseCard = TurnManager.Instance.houseCard;
+        if (houseCard == null)
         {
             Debug.LogError("[CarouselManager] TurnManager.Instance.houseCard est NULL, impossible de draw la house.");
             yield break;
         }
 
-        DrawHouse(h);
+        DrawHouse(houseCard);
         yield return new WaitForSeconds(1f);
     }
 
@@ -129,8 +129,7 @@ public class CarouselManager : MonoBehaviour
             var newWorldPos = carouseldArea.position + new Vector3(startX + (i * spacing), 0, 0);
             if (i == carouselCards.Count - 1)
             {
-                var newCard = carouselCards[i];
-                newCard.DrawCardAnimation(drawHighlight.transform.position, newWorldPos);
+                carouselCards[i].DrawCardAnimation(drawHighlight.transform.position, newWorldPos);
             }
             else
             {

@@ -176,7 +176,7 @@ public class HouseBuilding : BuildingBase
 
         if (result.houseOnBestRowMultiplier > 1f) result.usedArtifacts.Add(ArtifactId.HouseBestRow);
 
-        result.adjacentWaterForestMultiplier = tileNode.IsAdjacentToAllTileTypes(TileType.Forest, TileType.Water) ? ctx.houseAdjacentWaterForestEffect : 1f;
+        result.adjacentWaterForestMultiplier = tileNode.IsAdjacentToAllTileTypes(TileType.Forest, TileType.Water) ? ctx.houseAdjacentWaterForestMultiplier : 1f;
         if (result.adjacentWaterForestMultiplier > 1f) result.usedArtifacts.Add(ArtifactId.HousesAdjacentWaterForest);
 
         result.builtAfterTurn3Multiplier = tileNode.buildingGameObject.GetComponent<HouseBuilding>().PlacedOnTurn > 3 ? ctx.houseBuiltAfterTurn3BonusMultiplier : 1f;
@@ -189,7 +189,7 @@ public class HouseBuilding : BuildingBase
             result.usedArtifacts.Add(ArtifactId.HouseAllTier4Buildings);
         }
 
-        result.noFrozenMultiplier = CarouselManager.Instance.NoCardsMarkedForFrozen() ? ctx.houseNoDFrozenMultiplier : 1f;
+        result.noFrozenMultiplier = CarouselManager.Instance.NoCardsMarkedForFrozen() ? ctx.houseNoFrozenMultiplier : 1f;
         if (result.noFrozenMultiplier > 1f) result.usedArtifacts.Add(ArtifactId.HouseNoFrozen);
 
         result.houseIncomeBonusFromExploration = ArtifactRuntimeManager.Instance.GetAllHousesExplorationIncomeMultiplier();
@@ -263,10 +263,10 @@ public class HouseBuilding : BuildingBase
 
                 // --- NOTE ---
                 string note = "";
-                void AddNote(string go)
+                void AddNote(string text)
                 {
-                    if (string.IsNullOrEmpty(note)) note = go;
-                    else note += " • " + go;
+                    if (string.IsNullOrEmpty(note)) note = text;
+                    else note += " • " + text;
                 }
 
                 if (illegalAging) AddNote("Illegal Aging (-40%)");
@@ -390,15 +390,13 @@ public class HouseBuilding : BuildingBase
         if (houseGainGoldPrefab && CanvasManager.Instance && CanvasManager.Instance.MainCanvas)
         {
             Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
-            float canvasPosX = screenPos.x;
-            float canvasPosY = screenPos.y;
 
             GameObject go = Instantiate(
                 houseGainGoldPrefab,
                 CanvasManager.Instance.MainCanvas.transform,
                 false
             );
-            go.GetComponent<RectTransform>().position = new Vector3(canvasPosX, canvasPosY, 0);
+            go.GetComponent<RectTransform>().position = new Vector3(screenPos.x, screenPos.y, 0);
 
             HouseGainGold hg = go.GetComponent<HouseGainGold>();
             if (hg != null)

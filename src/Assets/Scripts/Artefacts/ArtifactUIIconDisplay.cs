@@ -77,6 +77,6 @@ public class ArtifactUIIconDisplay : MonoBehaviour, IPointerEnterHandler, IPoint
     {
         var nameKey = $"artifact.{artifactData.id}.name";
         var locName = LocalizationSettings.StringDatabase.GetLocalizedString("decrees", nameKey);
-        displayText.GetComponent<TextMeshProUGUI>().text = locName;
+        displayText.text = locName;
     }
 }

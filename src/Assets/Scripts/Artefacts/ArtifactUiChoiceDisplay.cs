@@ -69,6 +69,6 @@ public class ArtifactUiChoiceDisplay : MonoBehaviour, IPointerEnterHandler, IPoi
     {
         var nameKey = $"artifact.{artifactData.id}.name";
         var locName = LocalizationSettings.StringDatabase.GetLocalizedString("decrees", nameKey);
-        displayText.GetComponent<TextMeshProUGUI>().text = locName;
+        displayText.text = locName;
     }
 }

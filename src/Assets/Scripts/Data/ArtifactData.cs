@@ -20,14 +20,14 @@ public class ArtifactContext
     public bool gameplayCursedActAsEmpowered = false;
     public bool extraDrawPerTurn = false;
     public bool extraDrawNoDiscardPerTurn = false;
-    // --- Taxe / discard (NEW)
+    // --- Taxe / discard
     public float taxReductionPerDiscardPerCard = 0f;
     public float taxReductionPerDiscardMax = 0f;
     public float taxReductionPerRevealedTile = 0f;
     public float taxReductionPerRevealedTileMax = 0f;
     public int revealTilesPerTaxStep = 0;
 
-    // --- Maison: income bonus par X tuiles révélées (NEW)
+    // --- Maison: income bonus par X tuiles révélées
     public float houseIncomePerRevealStep;
     public float houseIncomePerRevealStepMax = 0f;
     public int revealTilesPerHouseIncomeStep = 0;
@@ -56,7 +56,7 @@ public class ArtifactContext
     public float houseNotAdjacentToHouseBonusMultiplier = 1f;
     public float houseNotOnPlainBonusMultiplier = 1f;
     public float houseOnSameLineMultiplier = 1f;
-    public float houseAdjacentWaterForestEffect = 1f;
+    public float houseAdjacentWaterForestMultiplier = 1f;
     public float houseBestRowIncomeBonusMultiplier = 1f;
     public float houseSixCarrotInputsIncomeMultiplier = 1f;
     public float houseAllTier4BuildingsMultiplier = 1f;
@@ -67,7 +67,7 @@ public class ArtifactContext
     public int houseGoldenRatioRequiredBiomeCount = 1;
     public float houseIncomeIfDeckEmptyMultiplier = 1f;
     public float houseFullDiscardMultiplier = 1f;
-    public float houseNoDFrozenMultiplier = 1f;
+    public float houseNoFrozenMultiplier = 1f;
     public float illegalAgingValueMultiplier = 1f;
     #endregion
 }

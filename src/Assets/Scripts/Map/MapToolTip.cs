@@ -122,8 +122,7 @@ public class MapToolTip : MonoBehaviour
         var house = node.buildingGameObject?.GetComponent<HouseBuilding>();
         if (house != null)
         {
-            GoldBreakdown bd = house.ComputeGoldBreakdown();
-            text += "\n" + GoldBreakdownFormatter.Format(bd);
+            text += "\n" + GoldBreakdownFormatter.Format(house.ComputeGoldBreakdown());
         }
 
         tooltip.ShowTooltip(text);

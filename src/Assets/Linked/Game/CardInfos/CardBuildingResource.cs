@@ -17,7 +17,7 @@ public class CardBuildingResource : CardBase
 
     public override Color GetBackgroundColor()
     {
-        return new Color(227f / 255f, 227f / 255f, 227f / 255f, 255f / 255f);
+        return Constants.COLOR_RESOURCE_BUILDING;
     }
 
     public override string GetName()

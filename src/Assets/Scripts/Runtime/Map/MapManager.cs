@@ -799,11 +799,11 @@ public class MapManager : MonoBehaviour
         if (graph == null || graph.Count == 0)
             return;
 
-        int centerOption = GameRng.Next(4);
+        int edgeIndex = GameRng.Next(4);
         var positions = graph.Keys.ToList();
         List<Vector3Int> framePositions = new List<Vector3Int>();
 
-        switch (centerOption)
+        switch (edgeIndex)
         {
             case 0: // Left edge
                 int minX = positions.Min(p => p.x);

@@ -39,15 +39,15 @@ public class RerollTilesUI : MonoBehaviour
             Destroy(panel.GetChild(i).gameObject);
         }
         
-        foreach (var sprite in TileDatabase.Instance.GetTilesExcluding(TileType.All, tile.tileType))
+        foreach (var entry in TileDatabase.Instance.GetTilesExcluding(TileType.All, tile.tileType))
         {
-            if (AllowedTileTypes != null && Array.IndexOf(AllowedTileTypes, sprite.Key) < 0)
+            if (AllowedTileTypes != null && Array.IndexOf(AllowedTileTypes, entry.Key) < 0)
                 continue;
 
             var btn = Instantiate(rerollTileUiButtonPrefab, panel);
-            btn.GetComponent<Image>().sprite = sprite.Value;
+            btn.GetComponent<Image>().sprite = entry.Value;
 
-            TileType selectedType = sprite.Key;
+            TileType selectedType = entry.Key;
 
             btn.GetComponent<Button>().onClick.AddListener(() =>
             {

@@ -64,9 +64,9 @@ public class EndYearPanelManager : MonoBehaviour
         int s = Mathf.FloorToInt(t % 60);
         time.text = $"Year {TurnManager.Instance.year}/{GameManager.Instance.runDurationYears} - {h:00}:{m:00}:{s:00}";
 
-        foreach (Transform gobject in gridArtifact) 
+        foreach (Transform child in gridArtifact) 
         {
-            Destroy(gobject.gameObject);
+            Destroy(child.gameObject);
         }
         foreach (var a in ArtifactManager.Instance.OwnedArtifacts)
         {

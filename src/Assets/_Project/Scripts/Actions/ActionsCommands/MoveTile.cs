@@ -15,8 +15,6 @@ public class MoveTile : ICommand
 
     public void SetTile(Vector3Int cell)
     {
-        Tilemap tilemap = MapManager.Instance.tilemap;
-
         if (!firstTile.HasValue)
         {
             firstTile = cell;
