@@ -34,12 +34,6 @@ namespace DG.Tweening.Core
                     double u = t - 1;
                     return (float)(u * u * u + 1);
                 }
-                case Ease.InOutCubic:
-                {
-                    if (t < 0.5) return (float)(4 * t * t * t);
-                    double u = 2 * t - 2;
-                    return (float)(0.5 * u * u * u + 1);
-                }
                 default:
                     return (float)t;
             }

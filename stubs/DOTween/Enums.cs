@@ -13,8 +13,7 @@ namespace DG.Tweening
         OutQuad = 6,
         InOutQuad = 7,
         InCubic = 8,
-        OutCubic = 9,
-        InOutCubic = 10
+        OutCubic = 9
     }
 
     public enum LoopType

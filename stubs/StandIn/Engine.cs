@@ -130,7 +130,7 @@ namespace UnityStandIn
             }
             foreach (var c in list)
             {
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
                 if (c is Behaviour b && b.enabled && c.awoken && !c.destroyed) Send(c, "OnDisable");
             }
         }
@@ -143,11 +143,11 @@ namespace UnityStandIn
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var co in coroutines)
             {
-                if (co.owner == (object)owner && (routine == null || co.routine == routine)) co.Stop();
+                if (co.owner == (object)owner) co.Stop();
             }
         }
 
@@ -184,7 +184,7 @@ namespace UnityStandIn
                     DestroyNow(c.gameObject);
                     return;
                 }
-                if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
                 if (c is Behaviour b && b.enabled && c.awoken && c.gameObject.activeInHierarchy) Send(c, "OnDisable");
                 if (c.awoken) Send(c, "OnDestroy");
                 c.destroyed = true;

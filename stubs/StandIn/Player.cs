@@ -318,13 +318,13 @@ namespace UnityStandIn
             foreach (var go in UiObjects())
             {
                 if (folded.Contains(go)) continue;
-                bool clickable = Hoverable(go);
+                bool hoverable = Hoverable(go);
                 string text = ShownText(go);
-                if (!clickable && text == null) continue;
+                if (!hoverable && text == null) continue;
                 bool reachable = UiPointer.CanReceivePointer(go), visible = Visible(go);
                 if (!visible && !reachable) continue;
                 var flags = new List<string>();
-                if (clickable)
+                if (hoverable)
                 {
                     flags.Add(Kind(go));
                     if (text == null)
@@ -340,7 +340,7 @@ namespace UnityStandIn
                     var selectable = Live<Selectable>(go);
                     if (selectable != null && !selectable.IsInteractable()) flags.Add("disabled");
                 }
-                if (clickable && !reachable) flags.Add("blocked");
+                if (hoverable && !reachable) flags.Add("blocked");
                 if (!visible) flags.Add("hidden");
                 var line = new StringBuilder();
                 line.Append((listed.Count + 1).ToString().PadLeft(3)).Append(". ").Append(go.name);
@@ -411,7 +411,7 @@ namespace UnityStandIn
                 if (state != null) line.Append(' ').Append(state);
                 if (NodeField(node, "buildingGameObject") is GameObject building && building != null)
                 {
-                    var sprite = building.GetComponentsInChildren<SpriteRenderer>().FirstOrDefault(r => r.enabled && r.sprite != null)?.sprite;
+                    var sprite = building.GetComponentsInChildren<SpriteRenderer>().FirstOrDefault(r => r.sprite != null)?.sprite;
                     line.Append(' ').Append(sprite != null ? sprite.name : building.name.Replace("(Clone)", string.Empty));
                 }
                 if (tilemap.GetColor(cell).a < 1f) line.Append(" dim");

@@ -8,9 +8,7 @@ namespace UnityEngine.Tilemaps
     {
         None = 0,
         /// <summary>The tile's colour wins: Tilemap.SetColor does nothing on the cell.</summary>
-        LockColor = 1,
-        LockTransform = 2,
-        LockAll = LockColor | LockTransform
+        LockColor = 1
     }
 
     public abstract class TileBase : ScriptableObject

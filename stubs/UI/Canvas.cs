@@ -4,8 +4,6 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2,
     }
 
     /// <summary>The root of the UI. The stand-in treats every canvas as screen space: UI positions are screen pixels.</summary>

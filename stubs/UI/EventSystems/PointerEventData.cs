@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
         {
             Left = 0,
             Right = 1,
-            Middle = 2,
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)

@@ -30,18 +30,12 @@ namespace UnityEngine.Localization.Settings
         /// <summary>The entry's text, or Unity's "No translation found for '&lt;key&gt;' in &lt;table&gt;" when it is missing.</summary>
         public string GetLocalizedString(string tableReference, string tableEntryReference)
         {
-            return GetLocalizedString(tableReference, tableEntryReference, null);
-        }
-
-        /// <summary>As above, the arguments formatted into the text's {0} places.</summary>
-        public string GetLocalizedString(string tableReference, string tableEntryReference, params object[] arguments)
-        {
             var entry = GetTable(tableReference)?.GetEntry(tableEntryReference);
             if (entry == null || entry.Value == null)
             {
                 return "No translation found for '" + tableEntryReference + "' in " + tableReference;
             }
-            return entry.GetLocalizedString(arguments);
+            return entry.Value;
         }
     }
 }

@@ -33,10 +33,5 @@ namespace UnityEngine.Localization.Tables
         }
 
         public string Value { get; set; }
-
-        public string GetLocalizedString(params object[] args)
-        {
-            return args == null || args.Length == 0 ? Value : string.Format(Value, args);
-        }
     }
 }

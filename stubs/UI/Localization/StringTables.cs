@@ -12,13 +12,7 @@ namespace UnityStandIn
         /// <summary>Loads a JSON file <c>{ "table": { "key": "text", ... }, ... }</c>, adding to (or replacing) the tables loaded so far.</summary>
         public static void Load(string jsonPath)
         {
-            LoadJson(File.ReadAllText(jsonPath));
-        }
-
-        /// <summary>As Load, from the JSON text itself.</summary>
-        public static void LoadJson(string json)
-        {
-            var data = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(json);
+            var data = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(jsonPath));
             if (data == null)
             {
                 return;

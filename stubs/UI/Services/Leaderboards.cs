@@ -15,8 +15,6 @@ namespace Unity.Services.Leaderboards
 
     public class GetScoresOptions
     {
-        public int? Offset { get; }
-
         public int? Limit { get; set; }
     }
 
@@ -55,21 +53,18 @@ namespace Unity.Services.Leaderboards
                 return Task.FromException<LeaderboardEntry>(new InvalidOperationException("Leaderboards: the player is not signed in."));
             }
             Submit(leaderboardId, auth.PlayerId, auth.PlayerName, score);
-            var ranked = Ranked(leaderboardId);
-            return Task.FromResult(ranked.First(e => e.PlayerId == auth.PlayerId));
+            return Task.FromResult(Ranked(leaderboardId).First(e => e.PlayerId == auth.PlayerId));
         }
 
-        /// <summary>The top scores, highest first (ties: the earlier score first); Offset 0 and Limit 10 by default.</summary>
+        /// <summary>The top scores, highest first (ties: the earlier score first); Limit 10 by default.</summary>
         public Task<LeaderboardScoresPage> GetScoresAsync(string leaderboardId, GetScoresOptions options = null)
         {
             if (!AuthenticationService.Instance.IsSignedIn)
             {
                 return Task.FromException<LeaderboardScoresPage>(new InvalidOperationException("Leaderboards: the player is not signed in."));
             }
-            int offset = Math.Max(0, options?.Offset ?? 0);
             int limit = Math.Max(1, Math.Min(1000, options?.Limit ?? 10));
-            var ranked = Ranked(leaderboardId);
-            var results = ranked.Skip(offset).Take(limit).ToList();
+            var results = Ranked(leaderboardId).Take(limit).ToList();
             return Task.FromResult(new LeaderboardScoresPage(results));
         }
 

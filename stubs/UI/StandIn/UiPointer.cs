@@ -99,10 +99,9 @@ namespace UnityStandIn
 
         private static PointerEventData NewData(PointerEventData.InputButton button)
         {
-            var position = (Vector2)Input.mousePosition;
             return new PointerEventData(EventSystem.current)
             {
-                position = position,
+                position = Input.mousePosition,
                 button = button,
             };
         }

@@ -50,7 +50,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private object waitingFor;
         private float resumeTime;
@@ -60,7 +59,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
 

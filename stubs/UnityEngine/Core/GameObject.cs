@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public int layer { get; set; }
-
         public bool activeSelf { get; private set; } = true;
 
         public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -53,10 +51,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
-                }
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             if (type == typeof(RectTransform))
             {

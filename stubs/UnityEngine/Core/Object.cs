@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public enum FindObjectsSortMode
     {
-        None,
-        InstanceID
+        None
     }
 
     public class Object

@@ -8,7 +8,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -41,7 +40,6 @@ namespace UnityEngine
             {
                 LogType.Warning => "Warning: ",
                 LogType.Error => "Error: ",
-                LogType.Assert => "Assert: ",
                 LogType.Exception => "Exception: ",
                 _ => ""
             };

@@ -12,7 +12,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> releaseNextFrame = new HashSet<KeyCode>();
-        private static Vector2 mouseDelta;
         private static float scroll;
 
         public static Vector3 mousePosition { get; private set; }
@@ -27,15 +26,12 @@ namespace UnityEngine
 
         public static bool GetMouseButtonUp(int button) => up.Contains(MouseKey(button));
 
-        /// <summary>"Mouse ScrollWheel" (this frame's scroll), "Mouse X"/"Mouse Y" (this frame's mouse move, x0.1),
-        /// 0 otherwise.</summary>
+        /// <summary>"Mouse ScrollWheel" (this frame's scroll), 0 otherwise.</summary>
         public static float GetAxis(string axisName)
         {
             switch (axisName)
             {
                 case "Mouse ScrollWheel": return scroll;
-                case "Mouse X": return mouseDelta.x * 0.1f;
-                case "Mouse Y": return mouseDelta.y * 0.1f;
                 default: return 0f;
             }
         }
@@ -51,7 +47,6 @@ namespace UnityEngine
         /// <summary>Puts the mouse at a screen position (pixels, origin bottom left).</summary>
         internal static void SetMousePosition(Vector3 position)
         {
-            mouseDelta += new Vector2(position.x - mousePosition.x, position.y - mousePosition.y);
             mousePosition = position;
         }
 
@@ -91,7 +86,6 @@ namespace UnityEngine
             down.Clear();
             up.Clear();
             scroll = 0f;
-            mouseDelta = Vector2.zero;
             foreach (var key in releaseNextFrame)
             {
                 if (held.Remove(key)) up.Add(key);
@@ -107,7 +101,6 @@ namespace UnityEngine
             up.Clear();
             releaseNextFrame.Clear();
             scroll = 0f;
-            mouseDelta = Vector2.zero;
             mousePosition = Vector3.zero;
         }
     }

@@ -69,7 +69,7 @@ namespace UnityEngine
 
         private sealed class UnityFieldResolver : DefaultContractResolver
         {
-            private static readonly Assembly Engine = typeof(Object).Assembly;
+            private static readonly Assembly EngineAssembly = typeof(Object).Assembly;
             private readonly ObjectReferenceConverter references = new ObjectReferenceConverter();
 
             protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
@@ -121,7 +121,7 @@ namespace UnityEngine
                 if (t.IsInterface || t.IsAbstract || t.IsPointer || t.ContainsGenericParameters) return false;
                 if (typeof(IDictionary).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
                 if (t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal)) return false;
-                if (t.Assembly == Engine && t.IsValueType) return true;
+                if (t.Assembly == EngineAssembly && t.IsValueType) return true;
                 return t.IsDefined(typeof(SerializableAttribute), false);
             }
         }
@@ -151,7 +151,7 @@ namespace UnityEngine
             {
                 if (reader.TokenType == JsonToken.Null) return null;
                 var token = JToken.Load(reader);
-                if (!(token is JObject obj) || !(obj["instanceID"] is JValue idValue)) return null;
+                if (!(token is JObject jsonObject) || !(jsonObject["instanceID"] is JValue idValue)) return null;
                 int id = idValue.Value<int>();
                 if (id != 0 && Known.TryGetValue(id, out var weak) && weak.TryGetTarget(out var found)
                     && !Object.IsNull(found) && objectType.IsInstanceOfType(found))

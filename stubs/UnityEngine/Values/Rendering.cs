@@ -48,8 +48,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled { get; } = true;
-
         public Material material { get; set; }
 
         public int sortingOrder { get; set; }
