@@ -1,4 +1,4 @@
-// Rules the map jobs rest on (placement, exploration, production chains, tile states, house gold, decree
+// Rules the map rests on (placement, exploration, production chains, tile states, house gold, decree
 // context), checked on the running scene through the game's own classes. Seed 1's map: Forest (2, 0),
 // Water (1, 2), CropField (-1, 1), UnderWater (-1, -1), the other 15 cells Prairie.
 using System.Collections.Generic;
@@ -17,12 +17,12 @@ internal static class MapRuleSteps
         return run;
     }
 
-    public static Vector3Int C(int x, int y) => new Vector3Int(x, y, 0);
-    public static TileNode Node(int x, int y) => MapManager.Instance.graph[C(x, y)];
+    public static Vector3Int Cell(int x, int y) => new Vector3Int(x, y, 0);
+    public static TileNode Node(int x, int y) => MapManager.Instance.graph[Cell(x, y)];
     public static BuildingData Data(string name) =>
         name == "house" ? BuildingDatabase.Instance.house : BuildingDatabase.Instance.buildings.First(b => b.buildingName == name);
     public static bool CanPlace(string name, int x, int y) => MapManager.Instance.CanPlaceHere(Data(name), Node(x, y));
-    public static bool TryBuild(string name, int x, int y) => MapManager.Instance.TryToBuildBuilding(Data(name), C(x, y));
+    public static bool TryBuild(string name, int x, int y) => MapManager.Instance.TryToBuildBuilding(Data(name), Cell(x, y));
 
     public static T Build<T>(string name, int x, int y) where T : BuildingBase
     {
@@ -47,9 +47,9 @@ public class PlacementRuleTests
     {
         var run = MapRuleSteps.Fresh();
         // Neighbours by row parity: even row 0, odd row -1 (negative), as HexGridUtility gives them
-        Assert.Equal(new[] { (1, 0), (0, 1), (-1, 1), (-1, 0), (-1, -1), (0, -1) }.Select(p => MapRuleSteps.C(p.Item1, p.Item2)).ToHashSet(),
+        Assert.Equal(new[] { (1, 0), (0, 1), (-1, 1), (-1, 0), (-1, -1), (0, -1) }.Select(p => MapRuleSteps.Cell(p.Item1, p.Item2)).ToHashSet(),
             MapRuleSteps.Neighbours(0, 0));
-        Assert.Equal(new[] { (1, -1), (1, 0), (0, 0), (-1, -1), (0, -2), (1, -2) }.Select(p => MapRuleSteps.C(p.Item1, p.Item2)).ToHashSet(),
+        Assert.Equal(new[] { (1, -1), (1, 0), (0, 0), (-1, -1), (0, -2), (1, -2) }.Select(p => MapRuleSteps.Cell(p.Item1, p.Item2)).ToHashSet(),
             MapRuleSteps.Neighbours(0, -1));
 
         // The woodcutter stands on Prairie next to Forest (2, 0): odd rows 1 and -1 see it diagonally, (0, 0) does not
@@ -77,7 +77,7 @@ public class PlacementRuleTests
     public void TutorialLockAndIgnoreRulesDecreeCursingOneNeighbour()
     {
         var run = MapRuleSteps.Fresh();
-        MapManager.Instance.TutorialLockedCell = MapRuleSteps.C(0, 0);
+        MapManager.Instance.TutorialLockedCell = MapRuleSteps.Cell(0, 0);
         Assert.False(MapRuleSteps.TryBuild("sawmill", -1, 0));       // valid, but not the locked cell
         MapRuleSteps.Build<ResourceBuilding>("sawmill", 0, 0);
         MapManager.Instance.TutorialLockedCell = null;
@@ -127,7 +127,7 @@ public class ExplorationRuleTests
         var run = MapRuleSteps.Fresh();
         var map = MapManager.Instance;
         // Each edge cell below has 3 unrevealed neighbours
-        void Explore(int x, int y) => map.ExploreAndGenerateMissingTilesAround(MapRuleSteps.C(x, y));
+        void Explore(int x, int y) => map.ExploreAndGenerateMissingTilesAround(MapRuleSteps.Cell(x, y));
         Explore(1, -2);                                              // before the decree: does not count
         MapRuleSteps.Decree(ArtifactId.TaxReducingByExploration);    // -2% per 10 tiles, up to -20%
         Explore(-1, -2);
@@ -139,7 +139,7 @@ public class ExplorationRuleTests
         Assert.Contains("GoldText \"0 / 98\"", run.Screen());    // 12 tiles
         Explore(-2, 0);
         Assert.Equal(98, TurnManager.Instance.EffectiveTaxes);      // 15: the 2 left over count towards the next 10
-        map.ExploreAndGenerateMissingTilesAround(MapRuleSteps.C(0, 0), 9);
+        map.ExploreAndGenerateMissingTilesAround(MapRuleSteps.Cell(0, 0), 9);
         Assert.Equal(80, TurnManager.Instance.EffectiveTaxes);
         run.AssertNoErrors();
     }
@@ -193,22 +193,22 @@ public class TileStateRuleTests
         Assert.Equal(baseIncome + wood, MapRuleSteps.Income(house));
 
         // Empowered producer: two consumers, so the sawmill is fed and feeds the house
-        EmpowerCommandBase.ApplyEmpowerToTile(MapRuleSteps.C(1, 0));
+        EmpowerCommandBase.ApplyEmpowerToTile(MapRuleSteps.Cell(1, 0));
         Assert.Equal(2, woodcutter.GetCurrentMaxConsumers());
         Assert.True(sawmill.isProducing);
         Assert.Equal(baseIncome + wood + planks, MapRuleSteps.Income(house));
 
         // Cursed producer: nothing made, nothing bound
-        EmpowerCommandBase.ApplyCurseToTile(MapRuleSteps.C(0, -1));
+        EmpowerCommandBase.ApplyCurseToTile(MapRuleSteps.Cell(0, -1));
         Assert.False(sawmill.isProducing);
         Assert.Equal(0, sawmill.BoundConsumersCount);
         Assert.Equal(baseIncome + wood, MapRuleSteps.Income(house));
         Assert.Contains("(0, -1) Prairie Cursed sawmill", run.Screen());
 
         // Empowered house: x1.2 on what its providers bring; cursed house: no gold, no provider
-        EmpowerCommandBase.ApplyEmpowerToTile(MapRuleSteps.C(0, 0));
+        EmpowerCommandBase.ApplyEmpowerToTile(MapRuleSteps.Cell(0, 0));
         Assert.Equal(baseIncome + Mathf.RoundToInt(wood * 1.2f), MapRuleSteps.Income(house));
-        EmpowerCommandBase.ApplyCurseToTile(MapRuleSteps.C(0, 0));
+        EmpowerCommandBase.ApplyCurseToTile(MapRuleSteps.Cell(0, 0));
         Assert.Equal(0, MapRuleSteps.Income(house));
         Assert.False(woodcutter.ProvidesOutputTo(house));
 
@@ -248,7 +248,7 @@ public class GoldRuleTests
         Assert.Equal(Mathf.RoundToInt(subtotal * 1.5f), MapRuleSteps.Income(house));
 
         MapRuleSteps.Decree(ArtifactId.HouseAdjacentCursed);         // x1.5 once a neighbour is cursed
-        EmpowerCommandBase.ApplyCurseToTile(MapRuleSteps.C(0, 2));
+        EmpowerCommandBase.ApplyCurseToTile(MapRuleSteps.Cell(0, 2));
         b = house.ComputeGoldBreakdown();
         Assert.Equal(Mathf.RoundToInt(subtotal * 1.5f * 1.5f), b.finalGoldIncome);
         Assert.Contains(ArtifactId.HouseAdjacentCursed, b.usedArtifacts);

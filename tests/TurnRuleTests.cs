@@ -1,4 +1,4 @@
-// Rules the jobs rest on (turn end, year end, action costs, freezing, offers, decree choice, save and
+// Rules the game rests on (turn end, year end, action costs, freezing, offers, decree choice, save and
 // options), tested on the running scene through the game's own classes.
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ internal static class TurnRuleSteps
         run.Do($"tile {m.Groups[1].Value} {m.Groups[2].Value}", "wait 2");
     }
 
-    public static void Co(GameRun run, IEnumerator routine, float seconds)
+    public static void RunCoroutine(GameRun run, IEnumerator routine, float seconds)
     {
         TurnManager.Instance.StartCoroutine(routine);
         run.Do($"wait {seconds}");
@@ -70,18 +70,18 @@ public class TurnEndRuleTests
         var ms = TurnRuleSteps.Milestones();
         int tax = tm.EffectiveTaxes;
 
-        TurnRuleSteps.Co(run, tm.CheckMilestone(Mathf.CeilToInt(ms[0] * tax)), 1);
+        TurnRuleSteps.RunCoroutine(run, tm.CheckMilestone(Mathf.CeilToInt(ms[0] * tax)), 1);
         Assert.Single(fired);
         Assert.Contains("Milestone reached!", run.Screen());
         run.Do("wait 4");
-        TurnRuleSteps.Co(run, tm.CheckMilestone(Mathf.CeilToInt(ms[0] * tax)), 4);
+        TurnRuleSteps.RunCoroutine(run, tm.CheckMilestone(Mathf.CeilToInt(ms[0] * tax)), 4);
         Assert.Single(fired);
-        TurnRuleSteps.Co(run, tm.CheckMilestone(Mathf.CeilToInt(ms[1] * tax)), 5);
+        TurnRuleSteps.RunCoroutine(run, tm.CheckMilestone(Mathf.CeilToInt(ms[1] * tax)), 5);
         Assert.Equal(2, fired.Count);
         Assert.NotEqual(fired[0], fired[1]);
 
         ArtifactRuntimeManager.Instance.skipNextTax = true;
-        TurnRuleSteps.Co(run, tm.CheckMilestone(10 * tax), 5);
+        TurnRuleSteps.RunCoroutine(run, tm.CheckMilestone(10 * tax), 5);
         Assert.Equal(2, fired.Count);
         run.AssertNoErrors();
     }
@@ -350,7 +350,7 @@ public class DecreeCapRuleTests
         var run = GameRun.Start().ToFirstTurn();
         var am = ArtifactManager.Instance;
         Own(12);
-        TurnRuleSteps.Co(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
+        TurnRuleSteps.RunCoroutine(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
         var drop = TurnRuleSteps.Choices(true);
         var take = TurnRuleSteps.Choices(false);
         Assert.Equal(12, drop.Count);
@@ -373,7 +373,7 @@ public class DecreeCapRuleTests
         ArtifactManager.Instance.TryAddArtifactById(ArtifactId.ArtifactCapPlus2);
         Own(12);
         Assert.Equal(14, ArtifactManager.Instance.CurrentArtifactCap);
-        TurnRuleSteps.Co(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
+        TurnRuleSteps.RunCoroutine(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
         Assert.Empty(TurnRuleSteps.Choices(true));
         run.Do("click DecreeSkip", "wait 1");
         run.AssertNoErrors();
@@ -388,7 +388,7 @@ public class DecreeCapRuleTests
         var offered = new List<int>();
         for (int i = 0; i < 4; i++)
         {
-            TurnRuleSteps.Co(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
+            TurnRuleSteps.RunCoroutine(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
             offered.Add(TurnRuleSteps.Choices(false).Count);
             run.Do("click DecreeSkip", "wait 1");
         }
@@ -397,7 +397,7 @@ public class DecreeCapRuleTests
         ArtifactManager.Instance.TryAddArtifactById(ArtifactId.GainHouseRandomArtifacts);
         run.Do("wait 2");
         int owned = ArtifactManager.Instance.OwnedArtifacts.Count;
-        TurnRuleSteps.Co(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
+        TurnRuleSteps.RunCoroutine(run, ArtifactChoiceManager.Instance.ShowAndWait(), 2);
         Assert.True(TurnRuleSteps.Choices(false).All(c => !c.clickable));
         Assert.Contains("NextDecreeRandomText", run.Screen());
         run.Do("click DecreeOkButton", "wait 2");

@@ -27,9 +27,9 @@ public class NewRunTests
     }
 }
 
-// Shared steps of the job tests below (seed 1: the map has water at (1, 2), a crop field at (-1, 1), forest at
+// Shared steps of the tests below (seed 1: the map has water at (1, 2), a crop field at (-1, 1), forest at
 // (2, 0) and underwater at (-1, -1); the first offer is clockworks, sawmill, well, wheat farm and a house).
-internal static class JobSteps
+internal static class PlaySteps
 {
     public static BuildingData Data(string name) =>
         name == "house" ? BuildingDatabase.Instance.house : BuildingDatabase.Instance.buildings.First(b => b.buildingName == name);
@@ -63,7 +63,7 @@ public class TutorialTests
     {
         var run = GameRun.Start(tutorial: true);
         var screen = run.Screen();
-        Assert.Equal(19, JobSteps.CellCount(screen));
+        Assert.Equal(19, PlaySteps.CellCount(screen));
         Assert.Equal("(1, 0) Water Idle", GameRun.Cell(screen, 1, 0));
         Assert.Equal("(-2, 0) Mountain Idle", GameRun.Cell(screen, -2, 0));
 
@@ -170,7 +170,7 @@ public class BuildTests
 
         screen = run.Do("key Alpha3", "tile 0 2", "screen");            // the well on the edge explores the ring
         Assert.Equal("(0, 2) Prairie Idle well", GameRun.Cell(screen, 0, 2));
-        Assert.Equal(21, JobSteps.CellCount(screen));
+        Assert.Equal(21, PlaySteps.CellCount(screen));
         Assert.NotNull(GameRun.Cell(screen, -1, 3));
         Assert.NotNull(GameRun.Cell(screen, 0, 3));
         Assert.True(TurnManager.Instance.BuildingConstructedThisTurn);
@@ -187,8 +187,8 @@ public class BuildTests
         Assert.DoesNotContain("Card(Clone)", screen);
 
         // The neighbour type: a fishery needs water beside it
-        Assert.True(MapManager.Instance.CanPlaceHere(JobSteps.Data("fishery"), JobSteps.Node(1, 1)));
-        Assert.False(MapManager.Instance.CanPlaceHere(JobSteps.Data("fishery"), JobSteps.Node(0, 0)));
+        Assert.True(MapManager.Instance.CanPlaceHere(PlaySteps.Data("fishery"), PlaySteps.Node(1, 1)));
+        Assert.False(MapManager.Instance.CanPlaceHere(PlaySteps.Data("fishery"), PlaySteps.Node(0, 0)));
         run.AssertNoErrors();
     }
 }
@@ -196,10 +196,10 @@ public class BuildTests
 public class ChainTests
 {
     private static void Build(string name, int x, int y) =>
-        Assert.True(MapManager.Instance.TryToBuildBuilding(JobSteps.Data(name), new UnityEngine.Vector3Int(x, y, 0)), name);
+        Assert.True(MapManager.Instance.TryToBuildBuilding(PlaySteps.Data(name), new UnityEngine.Vector3Int(x, y, 0)), name);
 
     private static UnityEngine.Color Dot(int x, int y) =>
-        JobSteps.Node(x, y).buildingGameObject.GetComponentsInChildren<UnityEngine.SpriteRenderer>(true)
+        PlaySteps.Node(x, y).buildingGameObject.GetComponentsInChildren<UnityEngine.SpriteRenderer>(true)
             .First(s => s.name == "OutputDot1").color;
 
     [Fact]
@@ -221,7 +221,7 @@ public class ChainTests
         screen = run.Do("tile 0 2", "point -1 2", "screen");
         Assert.Contains("Smokehouse | Production: active", screen);
         Assert.Equal(UnityEngine.Color.green, Dot(0, 2));
-        Assert.False(JobSteps.Node(0, 1).buildingGameObject.GetComponent<HouseBuilding>().HasActiveProviders());
+        Assert.False(PlaySteps.Node(0, 1).buildingGameObject.GetComponent<HouseBuilding>().HasActiveProviders());
         run.AssertNoErrors();
     }
 
@@ -231,7 +231,7 @@ public class ChainTests
         var run = GameRun.Start().ToFirstTurn();
         Build("fishery", 0, 2);
         Build("house", 0, 1);               // the chain plays: the fishery, then the house
-        var sprite = JobSteps.Node(0, 1).buildingGameObject.GetComponent<HouseBuilding>().spriteRenderer;
+        var sprite = PlaySteps.Node(0, 1).buildingGameObject.GetComponent<HouseBuilding>().spriteRenderer;
         var scale = sprite.transform.localScale;
         var colour = sprite.color;
         run.Do("wait 0.5");                 // a second later: the house mid-punch and mid-flash
@@ -265,7 +265,7 @@ public class EndTurnTests
         Assert.Contains("\"currentNumberTurn\": 1", System.IO.File.ReadAllText(save));
 
         // The second turn is a reward turn: ending it opens the decree choice
-        JobSteps.PlayAnyCard(run);
+        PlaySteps.PlayAnyCard(run);
         screen = run.Do("key Space", "wait 5", "screen");
         Assert.Contains("DecreeChoiceTitle", screen);
         run.AssertNoErrors();
@@ -279,12 +279,12 @@ public class YearEndTests
     {
         while (TurnManager.Instance.turns[TurnManager.Instance.currentNumberTurn] != TurnType.Taxes)
         {
-            JobSteps.PlayAnyCard(run);
+            PlaySteps.PlayAnyCard(run);
             bool reward = TurnManager.Instance.turns[TurnManager.Instance.currentNumberTurn] == TurnType.Reward;
             run.Do("key Space", "wait 5");
             if (reward) run.Do("click DecreeChoice", "click DecreeOk", "wait 4");
         }
-        JobSteps.PlayAnyCard(run);
+        PlaySteps.PlayAnyCard(run);
     }
 
     [Fact]
@@ -313,7 +313,7 @@ public class YearEndTests
 
         // Year 2's tax turn without the gold: the run is lost and restarts at year 1
         TurnManager.Instance.currentNumberTurn = TurnManager.Instance.turns.Count - 1;
-        JobSteps.PlayAnyCard(run);
+        PlaySteps.PlayAnyCard(run);
         screen = run.Do("key Space", "wait 5", "screen");
         Assert.Contains("You lose", screen);
         screen = run.Do("click EndYearContinue", "wait 1", "screen");

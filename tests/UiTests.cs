@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-// Jobs 10 to 18: actions, decree choice, map tooltip, calendar, HUD, options, camera, feedback, public calls.
-internal static class UiJobSteps
+// Actions, decree choice, map tooltip, calendar, HUD, options, camera, feedback, public calls.
+internal static class UiSteps
 {
     /// <summary>The number of the first line of the last screen that contains text.</summary>
     public static int Num(string screen, string text)
@@ -47,110 +47,110 @@ internal static class UiJobSteps
     }
 }
 
-public class ActionJobTests
+public class ActionTests
 {
     [Fact]
     public void ActionsSpendManaRedrawSwapRerollEmpowerCurseAndCancelOnRightClick()
     {
         var run = GameRun.Start().ToFirstTurn();
         string before = run.Screen();
-        var s = run.Do("key Q", "wait 2", "screen");                       // redraw: instant, 15 mana
-        Assert.Contains("ManaText \"85/100\"", s);
-        Assert.NotEqual(UiJobSteps.Cards(before), UiJobSteps.Cards(s));
+        var screen = run.Do("key Q", "wait 2", "screen");                  // redraw: instant, 15 mana
+        Assert.Contains("ManaText \"85/100\"", screen);
+        Assert.NotEqual(UiSteps.Cards(before), UiSteps.Cards(screen));
 
-        s = run.Do("click MoveTile", "tile 1 2", "tile 0 0", "wait 1", "screen");   // swap water and prairie, 25
-        Assert.Equal("(0, 0) Water Idle", GameRun.Cell(s, 0, 0));
-        Assert.Equal("(1, 2) Prairie Idle", GameRun.Cell(s, 1, 2));
-        Assert.Contains("ManaText \"60/100\"", s);
+        screen = run.Do("click MoveTile", "tile 1 2", "tile 0 0", "wait 1", "screen"); // swap water and prairie, 25
+        Assert.Equal("(0, 0) Water Idle", GameRun.Cell(screen, 0, 0));
+        Assert.Equal("(1, 2) Prairie Idle", GameRun.Cell(screen, 1, 2));
+        Assert.Contains("ManaText \"60/100\"", screen);
 
-        s = run.Do("key E", "tile 0 1", "screen");                         // reroll: the panel offers the other types
-        Assert.Contains("RedrawCarouselButton [button, disabled", s);
-        Assert.Contains("TileTypeButton(Clone) [button] sprite Mountain", s);
-        Assert.DoesNotContain("TileTypeButton(Clone) [button] sprite Prairie", s);
-        s = run.Do("rtile 0 0", "screen");                                 // right click cancels, nothing paid
-        Assert.DoesNotContain("TileTypeButton", s);
-        Assert.Contains("RedrawCarouselButton [button] ", s);
+        screen = run.Do("key E", "tile 0 1", "screen");                    // reroll: the panel offers the other types
+        Assert.Contains("RedrawCarouselButton [button, disabled", screen);
+        Assert.Contains("TileTypeButton(Clone) [button] sprite Mountain", screen);
+        Assert.DoesNotContain("TileTypeButton(Clone) [button] sprite Prairie", screen);
+        screen = run.Do("rtile 0 0", "screen");                            // right click cancels, nothing paid
+        Assert.DoesNotContain("TileTypeButton", screen);
+        Assert.Contains("RedrawCarouselButton [button] ", screen);
         Assert.Null(ActionManager.Instance.CurrentCommand);
 
-        s = run.Do("key E", "tile 0 1", "screen");
-        s = run.Do("click " + UiJobSteps.Num(s, "sprite Mountain"), "wait 1", "screen");
-        Assert.Equal("(0, 1) Mountain Idle", GameRun.Cell(s, 0, 1));
-        Assert.Contains("ManaText \"40/100\"", s);
+        screen = run.Do("key E", "tile 0 1", "screen");
+        screen = run.Do("click " + UiSteps.Num(screen, "sprite Mountain"), "wait 1", "screen");
+        Assert.Equal("(0, 1) Mountain Idle", GameRun.Cell(screen, 0, 1));
+        Assert.Contains("ManaText \"40/100\"", screen);
 
-        s = run.Do("key T", "tile 1 0", "wait 1", "screen");               // empower, a random other tile cursed, 20
-        Assert.Equal("(1, 0) Prairie Empowered", GameRun.Cell(s, 1, 0));
-        Assert.Single(Regex.Matches(s, @"^\s*\(-?\d+, -?\d+\) \w+ Cursed", RegexOptions.Multiline));
-        Assert.Contains("ManaText \"20/100\"", s);
-        Assert.Contains("EmpowerTileButton [button, disabled", s);         // 35 > 20: out of reach
-        Assert.Contains("ManaCost \"35\"", s);
+        screen = run.Do("key T", "tile 1 0", "wait 1", "screen");          // empower, a random other tile cursed, 20
+        Assert.Equal("(1, 0) Prairie Empowered", GameRun.Cell(screen, 1, 0));
+        Assert.Single(Regex.Matches(screen, @"^\s*\(-?\d+, -?\d+\) \w+ Cursed", RegexOptions.Multiline));
+        Assert.Contains("ManaText \"20/100\"", screen);
+        Assert.Contains("EmpowerTileButton [button, disabled", screen);    // 35 > 20: out of reach
+        Assert.Contains("ManaCost \"35\"", screen);
 
-        s = run.Do("key R", "tile -1 0", "wait 1", "screen");
-        Assert.Equal("(-1, 0) Prairie Idle", GameRun.Cell(s, -1, 0));
-        Assert.Contains("ManaText \"20/100\"", s);
+        screen = run.Do("key R", "tile -1 0", "wait 1", "screen");
+        Assert.Equal("(-1, 0) Prairie Idle", GameRun.Cell(screen, -1, 0));
+        Assert.Contains("ManaText \"20/100\"", screen);
         run.AssertNoErrors();
     }
 }
 
-public class DecreeChoiceJobTests
+public class DecreeChoiceTests
 {
     [Fact]
     public void RewardTurnDecreeChoiceMinimisesRestoresConfirmsOrSkips()
     {
-        var run = UiJobSteps.ToReward(9);
-        var s = run.Screen();
-        Assert.Equal(4, Regex.Matches(s, @"DecreeChoice\(Clone\) \[clickable\]").Count);
-        Assert.Contains("DecreeOkButton [button, disabled] \"Confirm\"", s);
+        var run = UiSteps.ToReward(9);
+        var screen = run.Screen();
+        Assert.Equal(4, Regex.Matches(screen, @"DecreeChoice\(Clone\) \[clickable\]").Count);
+        Assert.Contains("DecreeOkButton [button, disabled] \"Confirm\"", screen);
 
-        s = run.Do("click DecreeMinimize", "wait 1", "screen");
-        Assert.DoesNotContain("DecreeChoice(Clone)", s);
-        s = run.Do("click DecreeMaximize", "wait 1", "screen");
-        Assert.Equal(4, Regex.Matches(s, @"DecreeChoice\(Clone\) \[clickable\]").Count);
+        screen = run.Do("click DecreeMinimize", "wait 1", "screen");
+        Assert.DoesNotContain("DecreeChoice(Clone)", screen);
+        screen = run.Do("click DecreeMaximize", "wait 1", "screen");
+        Assert.Equal(4, Regex.Matches(screen, @"DecreeChoice\(Clone\) \[clickable\]").Count);
 
-        int n = UiJobSteps.Num(s, "\"Tax Exemption\"");
-        s = run.Do("hover " + n, "screen");
-        Assert.Contains("10% lower", s);                                    // the decree's tooltip
-        s = run.Do("click " + n, "screen");
-        Assert.Contains("DecreeOkButton [button] \"Confirm\"", s);
-        s = run.Do("click DecreeOk", "wait 2", "screen");
-        Assert.DoesNotContain("DecreeChoice(Clone)", s);
-        Assert.Contains("DecreeCountText \"2/12\"", s);
-        Assert.Contains("DecreeIcon(Clone) [hover] \"Tax Exemption\"", s);
-        Assert.Matches("GoldText \"\\d+ / 90\"", s);                        // its effect: the tax is 10% lower
-        s = run.Do("hover " + UiJobSteps.Num(s, "DecreeIcon(Clone) [hover] \"Tax Exemption\""), "screen");
-        Assert.Contains("10% lower", s);
+        int n = UiSteps.Num(screen, "\"Tax Exemption\"");
+        screen = run.Do("hover " + n, "screen");
+        Assert.Contains("10% lower", screen);                               // the decree's tooltip
+        screen = run.Do("click " + n, "screen");
+        Assert.Contains("DecreeOkButton [button] \"Confirm\"", screen);
+        screen = run.Do("click DecreeOk", "wait 2", "screen");
+        Assert.DoesNotContain("DecreeChoice(Clone)", screen);
+        Assert.Contains("DecreeCountText \"2/12\"", screen);
+        Assert.Contains("DecreeIcon(Clone) [hover] \"Tax Exemption\"", screen);
+        Assert.Matches("GoldText \"\\d+ / 90\"", screen);                   // its effect: the tax is 10% lower
+        screen = run.Do("hover " + UiSteps.Num(screen, "DecreeIcon(Clone) [hover] \"Tax Exemption\""), "screen");
+        Assert.Contains("10% lower", screen);
         run.AssertNoErrors();
 
-        run = UiJobSteps.ToReward(9);
-        s = run.Do("click DecreeSkip", "wait 2", "screen");
-        Assert.DoesNotContain("DecreeChoice(Clone)", s);
-        Assert.Contains("DecreeCountText \"1/12\"", s);
+        run = UiSteps.ToReward(9);
+        screen = run.Do("click DecreeSkip", "wait 2", "screen");
+        Assert.DoesNotContain("DecreeChoice(Clone)", screen);
+        Assert.Contains("DecreeCountText \"1/12\"", screen);
         Assert.Equal(2, TurnManager.Instance.currentNumberTurn);
         run.AssertNoErrors();
     }
 }
 
-public class MapTooltipJobTests
+public class MapTooltipTests
 {
     [Fact]
     public void PointingAtCellsShowsTileStateProductionOutputsAndHouseGold()
     {
         var run = GameRun.Start().ToFirstTurn();
         run.Do("key 3", "tile 0 0", "key 5", "tile 1 0");                   // a well, a house beside it
-        var s = run.Do("point 0 0", "screen");
-        Assert.Contains("MapTooltipText \"Prairie | Calm | Well | Production: active | Outputs: 1/1", s);
-        s = run.Do("point 1 0", "screen");
-        Assert.Contains("• Base income 5 G", s);
-        Assert.Contains("• well -> water (L1): 5 G", s);
-        Assert.Contains("Total: 10 G\"", s);
-        s = run.Do("point 2 0", "screen");
-        Assert.Contains("MapTooltipText \"Forest | Calm\"", s);
-        s = run.Do("hover OptionsButton", "screen");                        // over the UI: no map tooltip
-        Assert.DoesNotContain("MapTooltipText", s);
+        var screen = run.Do("point 0 0", "screen");
+        Assert.Contains("MapTooltipText \"Prairie | Calm | Well | Production: active | Outputs: 1/1", screen);
+        screen = run.Do("point 1 0", "screen");
+        Assert.Contains("• Base income 5 G", screen);
+        Assert.Contains("• well -> water (L1): 5 G", screen);
+        Assert.Contains("Total: 10 G\"", screen);
+        screen = run.Do("point 2 0", "screen");
+        Assert.Contains("MapTooltipText \"Forest | Calm\"", screen);
+        screen = run.Do("hover OptionsButton", "screen");                   // over the UI: no map tooltip
+        Assert.DoesNotContain("MapTooltipText", screen);
         run.AssertNoErrors();
     }
 }
 
-public class CalendarJobTests
+public class CalendarTests
 {
     private static int Outlined()
     {
@@ -165,52 +165,52 @@ public class CalendarJobTests
     public void CalendarShowsAnIconPerTurnOutlinesTheCurrentOneAndFades()
     {
         var run = GameRun.Start();
-        var s = run.Do("click HelpClose", "wait 3", "click BeginYearContinue", "screen");
-        Assert.Equal(8, Regex.Matches(s, @"CalendarIcon\(Clone\) \[hover\]").Count);
+        var screen = run.Do("click HelpClose", "wait 3", "click BeginYearContinue", "screen");
+        Assert.Equal(8, Regex.Matches(screen, @"CalendarIcon\(Clone\) \[hover\]").Count);
         Assert.Equal(0, Outlined());
-        s = run.Do("hover " + UiJobSteps.Num(s, "CalendarIcon(Clone) [hover] \"8\""), "screen");
-        Assert.Contains("TooltipText \"Tax turn: at its end the king collects his tax.\"", s);
+        screen = run.Do("hover " + UiSteps.Num(screen, "CalendarIcon(Clone) [hover] \"8\""), "screen");
+        Assert.Contains("TooltipText \"Tax turn: at its end the king collects his tax.\"", screen);
 
-        s = run.Do("wait 3", "screen");                                    // faded
-        Assert.DoesNotContain("CalendarIcon", s);
+        screen = run.Do("wait 3", "screen");                               // faded
+        Assert.DoesNotContain("CalendarIcon", screen);
         run.Do("wait 3", "click DecreeChoice", "wait 2");
-        UiJobSteps.PlayAnyCard(run);
-        s = run.Do("key Space", "screen");                                 // shown again at the next turn
-        Assert.Equal(8, Regex.Matches(s, @"CalendarIcon\(Clone\)").Count);
+        UiSteps.PlayAnyCard(run);
+        screen = run.Do("key Space", "screen");                            // shown again at the next turn
+        Assert.Equal(8, Regex.Matches(screen, @"CalendarIcon\(Clone\)").Count);
         Assert.Equal(1, Outlined());
         run.Do("wait 2");
         CalendarUI.Instance.GetComponent<CalendarAutoFade>().ShowAtTurnStart();    // as a turn starts, in play
-        s = run.Do("hover CalendarIcon", "wait 3", "screen");
-        Assert.Equal(8, Regex.Matches(s, @"CalendarIcon\(Clone\)").Count);    // hovered: it stays shown
-        s = run.Do("hover OptionsButton", "wait 1", "screen");
-        Assert.DoesNotContain("CalendarIcon", s);
+        screen = run.Do("hover CalendarIcon", "wait 3", "screen");
+        Assert.Equal(8, Regex.Matches(screen, @"CalendarIcon\(Clone\)").Count); // hovered: it stays shown
+        screen = run.Do("hover OptionsButton", "wait 1", "screen");
+        Assert.DoesNotContain("CalendarIcon", screen);
         run.AssertNoErrors();
     }
 
 }
 
-public class HudJobTests
+public class HudTests
 {
     [Fact]
     public void HudShowsYearGoldAgainstTaxManaAndDecreeCount()
     {
         var run = GameRun.Start().ToFirstTurn();
-        var s = run.Screen();
-        Assert.Contains("YearText \"Year 1/ 7\"", s);
-        Assert.Contains("GoldText \"0 / 100\"", s);
-        Assert.Contains("ManaText \"100/100\"", s);
-        Assert.Contains("DecreeCountText \"1/12\"", s);
+        var screen = run.Screen();
+        Assert.Contains("YearText \"Year 1/ 7\"", screen);
+        Assert.Contains("GoldText \"0 / 100\"", screen);
+        Assert.Contains("ManaText \"100/100\"", screen);
+        Assert.Contains("DecreeCountText \"1/12\"", screen);
         Assert.Equal(1f, ManaBar.Instance.image.fillAmount);
 
-        s = run.Do("key 3", "tile 0 0", "key 5", "tile 1 0", "key Q", "key Space", "wait 4", "screen");
-        Assert.Contains("GoldText \"10 / 100\"", s);                        // the fed house earned 10
-        Assert.Contains("ManaText \"85/100\"", s);
+        screen = run.Do("key 3", "tile 0 0", "key 5", "tile 1 0", "key Q", "key Space", "wait 4", "screen");
+        Assert.Contains("GoldText \"10 / 100\"", screen);                   // the fed house earned 10
+        Assert.Contains("ManaText \"85/100\"", screen);
         Assert.Equal(0.85f, ManaBar.Instance.image.fillAmount, 3);
         run.AssertNoErrors();
     }
 }
 
-public class OptionsJobTests
+public class OptionsTests
 {
     [Fact]
     public void OptionsAreAppliedKeptInPlayerPrefsAndLoadedAtTheNextStart()
@@ -218,29 +218,29 @@ public class OptionsJobTests
         try
         {
             var run = GameRun.Start().ToFirstTurn();
-            var s = run.Do("click OptionsButton", "screen");
-            Assert.Contains("MasterVolumeSlider [slider 0.25]", s);
-            Assert.DoesNotContain("ResolutionDropdown", s);                 // audio tab only
+            var screen = run.Do("click OptionsButton", "screen");
+            Assert.Contains("MasterVolumeSlider [slider 0.25]", screen);
+            Assert.DoesNotContain("ResolutionDropdown", screen);            // audio tab only
             run.Do("set MasterVolume 0.8", "click VideoTab", "set ResolutionDropdown 1600 x 900", "set WindowModeDropdown Windowed");
             Assert.False(PlayerPrefs.HasKey("ResolutionIndex") || PlayerPrefs.HasKey("WindowMode"));   // saved on Apply only
             run.Do("click VideoApplyButton", "click GameplayTab", "set GoldAnimation 2");
-            s = run.Screen();
-            Assert.DoesNotContain("MasterVolumeSlider", s);
-            Assert.Contains("GoldAnimationSpeedSlider [slider 2]", s);
+            screen = run.Screen();
+            Assert.DoesNotContain("MasterVolumeSlider", screen);
+            Assert.Contains("GoldAnimationSpeedSlider [slider 2]", screen);
             Assert.Equal(1600, UnityEngine.Screen.width);
             Assert.Equal(FullScreenMode.Windowed, UnityEngine.Screen.fullScreenMode);
             Assert.Equal(2f, PlayerPrefs.GetFloat("GoldGainAnimationSpeed"));
-            s = run.Do("click OptionsClose", "screen");
-            Assert.DoesNotContain("OptionsTitle", s);
+            screen = run.Do("click OptionsClose", "screen");
+            Assert.DoesNotContain("OptionsTitle", screen);
             run.AssertNoErrors();
 
             run = GameRun.Start(keepData: true).ToFirstTurn();
             UnityEngine.Object.FindObjectsByType<SettingsLoader>(FindObjectsSortMode.None)[0].audioMixer.GetFloat("Master", out float db);
             Assert.Equal(20f * Mathf.Log10(0.8f), db, 3);
             Assert.Contains("MasterVolumeSlider [slider 0.8]", run.Do("click OptionsButton", "screen"));
-            s = run.Do("click VideoTab", "screen");
-            Assert.Contains("ResolutionDropdown [dropdown 2] \"1600 x 900\"", s);
-            Assert.Contains("WindowModeDropdown [dropdown 1] \"Windowed\"", s);
+            screen = run.Do("click VideoTab", "screen");
+            Assert.Contains("ResolutionDropdown [dropdown 2] \"1600 x 900\"", screen);
+            Assert.Contains("WindowModeDropdown [dropdown 1] \"Windowed\"", screen);
             Assert.Equal(1, PlayerPrefs.GetInt("WindowMode"));
             Assert.Contains("GoldAnimationSpeedSlider [slider 2]", run.Do("click GameplayTab", "screen"));
             run.AssertNoErrors();
@@ -252,7 +252,7 @@ public class OptionsJobTests
     }
 }
 
-public class CameraJobTests
+public class CameraTests
 {
     [Fact]
     public void DragMovesAndScrollZoomsTheMainCameraWithoutBuilding()
@@ -269,13 +269,13 @@ public class CameraJobTests
         Assert.Equal(10f, cam.orthographicSize, 3);
         run.Do("scroll 5");
         Assert.Equal(5f, cam.orthographicSize, 3);                          // clamped at the closest zoom
-        var s = run.Do("tile 0 0", "screen");                               // clicks still find their cell
-        Assert.Equal("(0, 0) Prairie Idle clockworks", GameRun.Cell(s, 0, 0));
+        var screen = run.Do("tile 0 0", "screen");                          // clicks still find their cell
+        Assert.Equal("(0, 0) Prairie Idle clockworks", GameRun.Cell(screen, 0, 0));
         run.AssertNoErrors();
     }
 }
 
-public class FeedbackJobTests
+public class FeedbackTests
 {
     [Fact]
     public void FeedbackOpensTheFormAnalyticsRecordTheRunAndVersionAndDebugTextsShow()
@@ -296,36 +296,36 @@ public class FeedbackJobTests
         var chosen = Assert.Single(events, e => e.Name == "artifact_chosen");
         Assert.Equal(ArtifactManager.Instance.OwnedArtifacts[0].id.ToString(), chosen["artifact_id"]);
 
-        var s = run.Screen();
-        Assert.Contains("VersionText \"v1.0.0\"", s);
-        Assert.Contains("DebugGameStateText \"Idle\"", s);
-        Assert.Matches("DebugSeedText \"Seed : -?\\d+\"", s);
-        Assert.Matches("DebugChronometerText \"00:00:\\d\\d\"", s);
+        var screen = run.Screen();
+        Assert.Contains("VersionText \"v1.0.0\"", screen);
+        Assert.Contains("DebugGameStateText \"Idle\"", screen);
+        Assert.Matches("DebugSeedText \"Seed : -?\\d+\"", screen);
+        Assert.Matches("DebugChronometerText \"00:00:\\d\\d\"", screen);
         run.AssertNoErrors();
     }
 }
 
-public class PublicCallsJobTests
+public class PublicCallsTests
 {
     [Fact]
     public void MapSnapshotRoundTripsTheRunningMapAndReseedRepeatsTheMap()
     {
         var run = GameRun.Start(7).ToFirstTurn();
         run.Do("key 5", "tile 0 0", "key R", "tile 0 0", "wait 1");          // a house on an empowered cell
-        string map = UiJobSteps.MapLines(run.Screen());
+        string map = UiSteps.MapLines(run.Screen());
         Assert.Matches(@"\(0, 0\) \w+ Empowered house", map);
         var snapshot = MapSnapshotUtility.CaptureCurrentMap();
         Assert.Equal(19, snapshot.tiles.Count);
 
         MapManager.Instance.SetTileType(new Vector3Int(1, 0, 0), TileType.Mountain);
-        Assert.NotEqual(map, UiJobSteps.MapLines(run.Screen()));
+        Assert.NotEqual(map, UiSteps.MapLines(run.Screen()));
         MapSnapshotUtility.ApplyMapSnapshot(snapshot);
-        Assert.Equal(map, UiJobSteps.MapLines(run.Screen()));
+        Assert.Equal(map, UiSteps.MapLines(run.Screen()));
         run.AssertNoErrors();
 
-        string first = UiJobSteps.MapLines(GameRun.Start(7).Screen());
-        Assert.Equal(first, UiJobSteps.MapLines(GameRun.Start(7).Screen()));
-        Assert.NotEqual(first, UiJobSteps.MapLines(GameRun.Start(1).Screen()));
+        string first = UiSteps.MapLines(GameRun.Start(7).Screen());
+        Assert.Equal(first, UiSteps.MapLines(GameRun.Start(7).Screen()));
+        Assert.NotEqual(first, UiSteps.MapLines(GameRun.Start(1).Screen()));
     }
 
     [Fact]
@@ -362,21 +362,21 @@ public class PublicCallsJobTests
         var box = DialogBox.Instance;
         box.StartCoroutine(box.ShowAndWait("Name the town", "Choose a name", okButtonLabel: "Keep",
             secondButtonLabel: "Rename", inputPlaceholder: "Town name", inputDefault: "Hexton"));
-        var s = run.Screen();
-        Assert.Contains("DialogTitle \"Name the town\"", s);
-        Assert.Contains("DialogOkButton [button] \"Keep\"", s);
-        Assert.Contains("DialogSecondButton [button] \"Rename\"", s);
-        Assert.Contains("Hexton", s);
+        var screen = run.Screen();
+        Assert.Contains("DialogTitle \"Name the town\"", screen);
+        Assert.Contains("DialogOkButton [button] \"Keep\"", screen);
+        Assert.Contains("DialogSecondButton [button] \"Rename\"", screen);
+        Assert.Contains("Hexton", screen);
 
-        s = run.Do("set DialogInput Rivertown", "click DialogSecond", "screen");
-        Assert.DoesNotContain("DialogTitle", s);
+        screen = run.Do("set DialogInput Rivertown", "click DialogSecond", "screen");
+        Assert.DoesNotContain("DialogTitle", screen);
         Assert.True(box.SecondButtonClicked);
         Assert.Equal("Rivertown", box.InputValue);
 
         box.StartCoroutine(box.ShowAndWait("Notice", "Plain", okButtonLabel: "OK"));
-        s = run.Screen();
-        Assert.DoesNotContain("DialogSecondButton", s);
-        Assert.DoesNotContain("DialogInput", s);
+        screen = run.Screen();
+        Assert.DoesNotContain("DialogSecondButton", screen);
+        Assert.DoesNotContain("DialogInput", screen);
         run.Do("click DialogOk");
         Assert.False(box.SecondButtonClicked);
         Assert.Equal("", box.InputValue);
