@@ -46,12 +46,5 @@ public class TextTutorial : MonoBehaviour
             arrowRight.gameObject.SetActive(arrow == TutorialArrow.Right);
         if (arrowDown != null)
             arrowDown.gameObject.SetActive(arrow == TutorialArrow.Down);
-        if (arrow == TutorialArrow.None)
-        {
-            if (arrowTop != null) arrowTop.gameObject.SetActive(false);
-            if (arrowLeft != null) arrowLeft.gameObject.SetActive(false);
-            if (arrowRight != null) arrowRight.gameObject.SetActive(false);
-            if (arrowDown != null) arrowDown.gameObject.SetActive(false);
-        }
     }
 }
